@@ -1,6 +1,4 @@
-using NationalInstruments.Analysis.Dsp.SpectralMeasurements;
 using NationalInstruments;
-using NationalInstruments.Analysis.SpectralMeasurements;
 using RaldaRex.SignalProcessing.Filtering;
 
 
