@@ -10,6 +10,16 @@ namespace RaldaRex.Devices.BioRadio
     {
         internal BioPotentialSignal() : base() { }
 
+        internal BioPotentialSignal(SignalGroup owner, int? bufferSize, int sampleRate,
+            BioPotentialChannelConfiguration channelConfig) :
+            base(owner, GetChannelName(channelConfig), bufferSize,
+                x => ScaleBioReading(x, channelConfig.Gain, channelConfig.BitResolution),
+                GetMaxBioPotentialRange(channelConfig.Gain).Item1, GetMaxBioPotentialRange(channelConfig.Gain).Item2,
+                GetSensorRawMinValue(channelConfig.BitResolution), GetSensorRawMaxValue(channelConfig.BitResolution),
+                sampleRate, channelConfig)
+        {
+        }
+
         /// <summary>
         /// The range is limited to plus or minus 2.0, and to 4.5/gain when that is smaller. For
         /// example, gain 1 gives (2.0, -2.0) and gain 4 gives (1.125, -1.125). Item1 is the maximum

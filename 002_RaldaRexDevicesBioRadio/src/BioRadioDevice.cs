@@ -470,7 +470,7 @@ namespace RaldaRex.Devices.BioRadio
 			this.SignalGroups.Clear();
 			// Channel index limit: 8 in four-channel differential termination, otherwise 4.
 			// Channels beyond it are ignored and add no bytes.
-			int _channelIndex = this.Config.Termination == TerminationMode.FourChannelDifferential ? 8 : 4;
+			int _channelIndex = this.Config.Termination == BioPotentialTermination.Differential ? 8 : 4;
 
 			foreach (BioPotentialChannelConfiguration channelConfig in this.Config.BioPotentialChannels.Where(x => x.Enabled))
 			{

@@ -133,24 +133,24 @@ namespace BioCapture
                     {
                         var channelConfiguration = (BioPotentialChannelConfiguration)customSignalDefinition.Signal.Configuration;
                         // If it's not the default operation mode, just change the PresetCode based on operation mode
-                        if (channelConfiguration.OperationMode != BioPotentialChannelMode.StandardBioPotential)
+                        if (channelConfiguration.OperationMode != BioPotentialChannelMode.Normal)
                         {
                             // Any other mode keeps its existing PresetCode.
                             switch (channelConfiguration.OperationMode)
                             {
-                                case BioPotentialChannelMode.HighBandwidthDCModeSimple:
+                                case BioPotentialChannelMode.GSR:
                                     channelConfiguration.PresetCode = (ushort)5;
                                     break;
-                                case BioPotentialChannelMode.HighBandwidthDCModeImpedance:
+                                case BioPotentialChannelMode.TestSignal:
                                     channelConfiguration.PresetCode = (ushort)6;
                                     break;
-                                case BioPotentialChannelMode.HighBandwidthDCModeImpedanceStimulus:
+                                case BioPotentialChannelMode.RIP:
                                     channelConfiguration.PresetCode = (ushort)7;
                                     break;
                             }
                         }
 
-                        // Read after the rewrite above, so the three high-bandwidth modes resolve
+                        // Read after the rewrite above, so the three other modes resolve
                         // to presets 5, 6 and 7. A code with no SignalPresets member goes to
                         // default.
                         SignalPresets preset = (SignalPresets)customSignalDefinition.Signal.Configuration.PresetCode;
@@ -161,7 +161,7 @@ namespace BioCapture
                                 filterData.LowerCutoff = 0.5;
                                 filterData.UpperCutoff = 20;
                                 filterData.FilterDesign = FilterDesign.Butterworth;
-                                filterData.FilterType = FilterType.BandPass;
+                                filterData.FilterType = FilterType.Bandpass;
                                 // Example with GetScaledValue: raw 0.0012 × 1000 + 0 gives 1.2,
                                 // shown as mV.
                                 customSignalDefinition.FilterInfo = filterData;
@@ -174,7 +174,7 @@ namespace BioCapture
                                 filterData.UpperCutoff = 20;
                                 filterData.LowerCutoff = 0.05;
                                 filterData.FilterDesign = FilterDesign.Butterworth;
-                                filterData.FilterType = FilterType.BandPass;
+                                filterData.FilterType = FilterType.Bandpass;
                                 customSignalDefinition.FilterInfo = filterData;
                                 // Example: raw 0.00005 × 1,000,000 gives 50, shown as µV.
                                 customSignalDefinition.Gain = 1000 * 1000;
@@ -186,7 +186,7 @@ namespace BioCapture
                                 // High-pass, so only LowerCutoff is used here.
                                 filterData.LowerCutoff = 30;
                                 filterData.FilterDesign = FilterDesign.Butterworth;
-                                filterData.FilterType = FilterType.HighPass;
+                                filterData.FilterType = FilterType.Highpass;
                                 customSignalDefinition.FilterInfo = filterData;
                                 customSignalDefinition.Gain = 1000;
                                 customSignalDefinition.Offset = 0;
@@ -196,7 +196,7 @@ namespace BioCapture
                                 filterData.Order = 4;
                                 filterData.LowerCutoff = 1;
                                 filterData.FilterDesign = FilterDesign.Butterworth;
-                                filterData.FilterType = FilterType.LowPass;
+                                filterData.FilterType = FilterType.Lowpass;
                                 customSignalDefinition.FilterInfo = filterData;
                                 customSignalDefinition.Gain = 1000;
                                 customSignalDefinition.Offset = 0;
@@ -207,7 +207,7 @@ namespace BioCapture
                                 filterData.LowerCutoff = 0.1;
                                 filterData.UpperCutoff = 10;
                                 filterData.FilterDesign = FilterDesign.Butterworth;
-                                filterData.FilterType = FilterType.BandPass;
+                                filterData.FilterType = FilterType.Bandpass;
                                 customSignalDefinition.FilterInfo = filterData;
                                 customSignalDefinition.Offset = 0;
                                 customSignalDefinition.Gain = 1000;

@@ -218,7 +218,7 @@ namespace BioCapture
             {
                 SamplingRate = Signal.SamplesPerSecond,
                 FilterDesign = FilterDesign.Butterworth,
-                FilterType = FilterType.BandStop,
+                FilterType = FilterType.Bandstop,
                 Order = 8,
                 UpperCutoff = upperCutoff,
                 LowerCutoff = lowerCutoff

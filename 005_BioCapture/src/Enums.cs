@@ -30,6 +30,11 @@ namespace BioCapture
         EOG,
         GSR,
         TEST,
-        RIP
+        RIP,
+        Coreg_EKG,
+        Coreg_EMG,
+        Coreg_EOG,
+        Coreg_EEG,
+        EEGEMG
     }
 }

@@ -181,8 +181,8 @@ namespace BioCaptureControlLibrary
 
             switch (e.Event)
             {
-                case FilterForm.FilterSetupEventArgs.Events.SignalProcessingUpdated:
-                    // Only SignalProcessingUpdated is handled. The filter description is copied
+                case FilterForm.FilterSetupEventArgs.Events.ApplyFilter:
+                    // Only ApplyFilter is handled. The filter description is copied
                     // into the definition so it is kept with the channel's settings.
                     SignalDefinition.FilterInfo = filterControls.FilterDescription;
                     break;
@@ -268,11 +268,11 @@ namespace BioCaptureControlLibrary
             // Matches on item text, which must equal the strings added in InitializeComponent. Any
             // other item counts as 60Hz.
             if ((string)notchSelectComboBox.SelectedItem == "None"){
-                selectedNotchFilter = NotchFilterOption.NoNotch;
+                selectedNotchFilter = NotchFilterOption.None;
             }else if ((string)notchSelectComboBox.SelectedItem == "50Hz"){
-                selectedNotchFilter = NotchFilterOption.Notch50Hz;
+                selectedNotchFilter = NotchFilterOption.FiftyHz;
             }else{
-                selectedNotchFilter = NotchFilterOption.Notch60Hz;
+                selectedNotchFilter = NotchFilterOption.SixtyHz;
             }
         }
 
@@ -282,13 +282,13 @@ namespace BioCaptureControlLibrary
             // also fires NotchFilterSelectionChanged through the combo box handler.
             switch (selectedNotchFilter)
             {
-                case NotchFilterOption.Notch50Hz:
+                case NotchFilterOption.FiftyHz:
                     notchSelectComboBox.SelectedIndex = 1;
                     break;
-                case NotchFilterOption.Notch60Hz:
+                case NotchFilterOption.SixtyHz:
                     notchSelectComboBox.SelectedIndex = 2;
                     break;
-                default: //NotchFilterOption.NoNotch
+                default: //NotchFilterOption.None
                     notchSelectComboBox.SelectedIndex = 0;
                     break;
             }

@@ -63,7 +63,8 @@ namespace RaldaRex.Devices.BioRadio.Configuration
         /// <summary>
         /// I.e. Toggle switch instead of momentary switch.
         /// </summary>
-        Level
+        Level,
+        None
     }
 
     /// <summary>

@@ -6,7 +6,7 @@ namespace RaldaRex.Devices.BioRadio.Configuration
 
     static class EnumHelper
     {
-        internal static String GetDescription(Enum enumValue)
+        internal static String GetDescription(this Enum enumValue)
         {
             // GetField returns null when ToString yields no single member name, as for combined
             // flags or undefined values.

@@ -1,6 +1,5 @@
 using RaldaRex.Devices.BioRadio.Configuration;
 using RaldaRex.Devices.Common;
-using RaldaRex.Devices.Common.Signal;
 
 namespace RaldaRex.Devices.BioRadio.Signals
 {

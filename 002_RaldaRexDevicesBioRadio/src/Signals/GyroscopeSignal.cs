@@ -1,7 +1,6 @@
 using System;
 using RaldaRex.Devices.BioRadio.Configuration;
 using RaldaRex.Devices.Common;
-using RaldaRex.Devices.Common.Signal;
 
 namespace RaldaRex.Devices.BioRadio.Signals
 {

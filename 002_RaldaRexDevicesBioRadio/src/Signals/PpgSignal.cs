@@ -21,6 +21,13 @@ namespace RaldaRex.Devices.BioRadio.Signals
             return x;
         }
 
+        internal SpO2Signal(SignalGroup owner, int? bufferSize,
+            PulseOxChannelConfiguration channelConfig) :
+            base(owner, GetChannelName(channelConfig), bufferSize,
+                ConvertToPercentage, 100.0, 0, 0, 127, PulseOxSignalSampleRate, channelConfig)
+        {
+            Units = "%";
+        }
     }
     public class HeartRateSignal : BioRadioSignal
     {
@@ -42,6 +49,14 @@ namespace RaldaRex.Devices.BioRadio.Signals
         {
             // The count is returned as is, so it is already in beats per minute.
             return x;
+        }
+
+        internal HeartRateSignal(SignalGroup owner, int? bufferSize,
+            PulseOxChannelConfiguration channelConfig) :
+            base(owner, GetChannelName(channelConfig), bufferSize,
+                ConvertToHeartRate, 511.0, 0, 0, 511, PulseOxSignalSampleRate, channelConfig)
+        {
+            Units = "BPM";
         }
     }
 

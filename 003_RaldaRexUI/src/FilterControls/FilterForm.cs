@@ -319,7 +319,7 @@ namespace RaldaRex.UI.FilterControls
                     }
                     break;
 
-                case FilterDesign.Chebyshev2:
+                case FilterDesign.InverseChebyshev:
                     switch (fType)
                     {
                         case FilterType.None:
@@ -366,7 +366,7 @@ namespace RaldaRex.UI.FilterControls
                     }
                     break;
 
-                case FilterDesign.BandPassNotch:
+                case FilterDesign.Elliptic:
                     switch (fType)
                     {
                         case FilterType.None:

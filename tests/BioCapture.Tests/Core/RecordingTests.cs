@@ -1,0 +1,228 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using BcDataRelay;
+using BioCapture.Recording;
+using RaldaRex.Devices.BioRadio;
+using RaldaRex.Devices.BioRadio.Configuration;
+using RaldaRex.Devices.Common;
+using RaldaRex.Devices.Common.TransportLayer;
+using RaldaRex.SignalProcessing.Filtering;
+using Xunit;
+
+namespace BioCapture.Tests.Core
+{
+    public class RecordingTests
+    {
+        const int Rate = 250;
+
+        static string TempPath(string extension)
+        {
+            return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
+        }
+
+        /// <summary>A virtual-mode device whose one signal is bio-potential channel 1 at 250 Hz, and a session for it.</summary>
+        static BioCaptureSession OneSignalSession(out BioRadioDevice device)
+        {
+            var config = new BioRadioConfiguration { Name = "Core", SampleRate = Rate };
+            config.BioPotentialChannels[0].Enabled = true;
+            device = new BioRadioDevice(new HardwareLinkHandler(new RingBufferTransport()), "Core", config);
+            var session = BioCaptureSession.Create();
+            session.DeviceConfig = config;
+            session.CustomSignalDefinitions.Add(new CustomSignalDefinition((BioRadioSignal)device.BioPotentialSignals[0]));
+            return session;
+        }
+
+        static SignalRecording<BioRadioSignal> Load(string path)
+        {
+            return SignalRecording<BioRadioSignal>.LoadAsync(path, CancellationToken.None).Result;
+        }
+
+        static string Record(BioCaptureSession session, IDaqDevice device, double[] values, Action<SignalRecorder<BioRadioSignal>> beforeClose = null)
+        {
+            string path = TempPath(".bcrx");
+            var signal = session.CustomSignalDefinitions[0].Signal;
+            using (var recorder = new SignalRecorder<BioRadioSignal>(device, session, path, "test", new DateTime(2022, 1, 2, 3, 4, 5)))
+            {
+                for (int i = 0; i < values.Length; i += 1000)
+                    recorder.AddData(signal, values.Skip(i).Take(1000).ToArray());
+                beforeClose?.Invoke(recorder);
+                recorder.StopAndClose();
+            }
+            return path;
+        }
+
+        static double[] TwoTones(int count)
+        {
+            return Enumerable.Range(0, count).Select(n => Math.Sin(2 * Math.PI * 2 * n / Rate) + 0.5 * Math.Sin(2 * Math.PI * 60 * n / Rate)).ToArray();
+        }
+
+        /// <summary>What the recording's filtered stream must hold: the float-stored values scaled, then filtered once from a fresh state.</summary>
+        static double[] Expected(double[] stored, CustomSignalDefinition def)
+        {
+            return def.FilterInfo.GetNewFilter().FilterData(stored.Select(def.GetScaledValue).ToArray());
+        }
+
+        static void AssertClose(double[] expected, double[] actual)
+        {
+            Assert.Equal(expected.Length, actual.Length);
+            for (int i = 0; i < expected.Length; i++)
+                Assert.True(Math.Abs(expected[i] - actual[i]) < 1e-3, "sample " + i + ": " + actual[i] + " vs " + expected[i]);
+        }
+
+        [Fact]
+        public void RecorderRollsFragmentsOverAndReadsBackInOrderWithEventsAndPacketCounts()
+        {
+            var session = OneSignalSession(out var device);
+            int total = Rate * 130;
+            var values = Enumerable.Range(0, total).Select(n => (double)n).ToArray();
+            string path = Record(session, device, values, recorder =>
+            {
+                recorder.AddEvent(3, TimeSpan.FromSeconds(125));
+                recorder.TotalPacketCount = 16250;
+                recorder.MissedPacketCount = 2;
+            });
+            try
+            {
+                using (var recording = Load(path))
+                {
+                    var signal = recording.SessionInfo.CustomSignalDefinitions[0].Signal;
+                    Assert.Equal(TimeSpan.FromSeconds(130), recording.RecordingLength);
+                    Assert.Equal(values, recording.ReadValues(signal, new DateTime(0), total + 100, out int read, 1).Take(read));
+                    Assert.Equal(total, read);
+                    Assert.Equal(values.Skip(Rate * 119).Take(Rate * 2), recording.ReadValues(signal, new DateTime(TimeSpan.FromSeconds(119).Ticks), Rate * 2, out read, 1));
+                    using (var reader = recording.GetSignalRawDataReader(signal))
+                        Assert.Equal(values, Enumerable.Range(0, total).Select(n => (double)reader.ReadSingle()));
+                    var recorded = Assert.Single(recording.EventList);
+                    Assert.Equal(3, recorded.EventIndex);
+                    Assert.Equal(TimeSpan.FromSeconds(125), recorded.RecordedTime);
+                    Assert.Equal(16250, recording.TotalPacketsCount);
+                    Assert.Equal(2, recording.MissingPackets);
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void FilteredValuesFollowTheLowpassAndThenTheUpdatedFilter()
+        {
+            var session = OneSignalSession(out var device);
+            var def = session.CustomSignalDefinitions[0];
+            def.Gain = 2;
+            def.Offset = 0.1;
+            def.FilterInfo = new FilterDefinition { FilterDesign = FilterDesign.Butterworth, FilterType = FilterType.Lowpass, Order = 4, SamplingRate = Rate, LowerCutoff = 10 };
+            int total = Rate * 20;
+            string path = Record(session, device, TwoTones(total));
+            try
+            {
+                using (var recording = Load(path))
+                {
+                    def = recording.SessionInfo.CustomSignalDefinitions[0];
+                    var stored = recording.ReadValues(def.Signal, new DateTime(0), total, out int read, 1);
+                    var lowpassed = recording.ReadFilteredValues(def.Signal, new DateTime(0), total, out read, 1);
+                    Assert.Equal(total, read);
+                    AssertClose(Expected(stored, def), lowpassed);
+                    // The 60 Hz tone is gone: what is left is the scaled 2 Hz tone.
+                    Assert.True(lowpassed.Skip(Rate).Zip(stored.Skip(Rate), (f, s) => Math.Abs(f - def.GetScaledValue(s))).Max() > 0.5);
+
+                    def.FilterInfo = new FilterDefinition { FilterDesign = FilterDesign.Butterworth, FilterType = FilterType.Highpass, Order = 4, SamplingRate = Rate, LowerCutoff = 30 };
+                    recording.UpdateSignalAsync(def, CancellationToken.None).Wait();
+                    AssertClose(Expected(stored, def), recording.ReadFilteredValues(def.Signal, new DateTime(0), total, out read, 1));
+                    using (var reader = recording.GetSignalProcessedDataReader(def.Signal))
+                    {
+                        reader.BaseStream.Position = 0;
+                        AssertClose(Expected(stored, def), Enumerable.Range(0, total).Select(n => (double)reader.ReadSingle()).ToArray());
+                    }
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void ChangedSessionIsNoticedAndKeptBySave()
+        {
+            var session = OneSignalSession(out var device);
+            session.InitializeSignalDefinitionFromPresets();
+            string path = Record(session, device, TwoTones(Rate * 4));
+            try
+            {
+                using (var recording = Load(path))
+                {
+                    Assert.False(recording.HasSessionChanged());
+                    recording.SessionInfo.CustomSignalDefinitions[0].NotchOption = NotchFilterOption.SixtyHz;
+                    recording.SessionInfo.CustomSignalDefinitions[0].Units = "mV";
+                    Assert.True(recording.HasSessionChanged());
+                    recording.Save();
+                }
+                using (var recording = Load(path))
+                {
+                    Assert.False(recording.HasSessionChanged());
+                    Assert.Equal(NotchFilterOption.SixtyHz, recording.SessionInfo.CustomSignalDefinitions[0].NotchOption);
+                    Assert.Equal("mV", recording.SessionInfo.CustomSignalDefinitions[0].Units);
+                    Assert.Equal(Rate * 4, recording.ReadFilteredValues(recording.SessionInfo.CustomSignalDefinitions[0].Signal, new DateTime(0), Rate * 4, out int read, 1).Length);
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void ImporterTurnsAnSdCardFileIntoARecording()
+        {
+            var config = new BioRadioConfiguration { Name = "Import", SampleRate = Rate };
+            config.BioPotentialChannels[0].Enabled = true;
+            config.BioPotentialChannels[0].PresetCode = (ushort)SignalPresets.ECG;
+            config.BioPotentialChannels[1].Enabled = true;
+            config.BioPotentialChannels[1].BitResolution = 24;
+            config.BioPotentialChannels[1].Gain = 2;
+            config.MemsChannel.Enabled = true;
+            var start = new DateTime(2021, 6, 7, 8, 9, 10);
+            string sdFile = TempPath(".dat"), output = TempPath(".bcrx");
+            try
+            {
+                StandInSdCard.Write(sdFile, config, start, 10, new[] { 4.0 });
+                new BioRadioRecordingImporter().ConvertBioRadioFileAsync(sdFile, output, null, "test").Wait();
+
+                using (var recording = Load(output))
+                {
+                    var defs = recording.SessionInfo.CustomSignalDefinitions;
+                    Assert.Equal(8, defs.Count);
+                    Assert.Equal("mV", defs[0].Units);
+                    Assert.Equal(1000, defs[0].Gain);
+                    Assert.Equal(FilterType.Bandpass, defs[0].FilterInfo.FilterType);
+                    Assert.Equal(TimeSpan.FromSeconds(10), recording.RecordingLength);
+                    Assert.Equal(start, recording.RecordingStartTime);
+                    Assert.Equal(1250, recording.TotalPacketsCount);
+                    Assert.Equal(0, recording.MissingPackets);
+                    for (int c = 0; c < 2; c++)
+                    {
+                        var channel = (BioPotentialChannelConfiguration)defs[c].Signal.Configuration;
+                        var values = recording.ReadValues(defs[c].Signal, new DateTime(0), Rate * 10, out int read, 1);
+                        Assert.Equal(Rate * 10, read);
+                        for (int k = 0; k < read; k++)
+                        {
+                            double expected = StandInWaveform.BioPotential(c + 1, channel.BitResolution, Rate, k) / Math.Pow(2, channel.BitResolution - 1) * 4.5 / channel.Gain;
+                            Assert.True(Math.Abs(values[k] - expected) < 1e-6, defs[c].Signal.Name + " sample " + k);
+                        }
+                    }
+                    var marker = Assert.Single(recording.EventList);
+                    Assert.InRange(marker.RecordedTime.TotalSeconds, 4.0, 4.016);
+                }
+            }
+            finally
+            {
+                File.Delete(sdFile);
+                File.Delete(output);
+            }
+        }
+    }
+}
