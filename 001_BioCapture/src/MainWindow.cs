@@ -17,6 +17,7 @@ using RaldaRex.Devices.BioRadio.Configuration;
 using RaldaRex.Devices.Common;
 using RaldaRex.Devices.Common.TransportLayer;
 using RaldaRex.SignalProcessing.EventMarkers;
+using RaldaRex.SignalProcessing.Filtering;
 using RaldaRex.UI.BioRadio;
 using RaldaRex.UI.FilterControls;
 using RaldaRex.UI.GraphControls;
@@ -73,6 +74,14 @@ namespace BioCapture
         internal IList<BioCaptureGraphControl> Graphs
         {
             get { return graphs; }
+        }
+
+        /// <summary>
+        /// Samples plotted live per graph since acquisition started.
+        /// </summary>
+        internal IDictionary<BioCaptureGraphControl, long> PlottedSampleCounts
+        {
+            get { return plottedSampleCounts; }
         }
 
         internal BioRadioDevice Device
@@ -260,13 +269,15 @@ namespace BioCapture
             }
             catch (Exception ex) when (IsWpfMissing(ex))
             {
-                ShowStatus(statusLabel.Text + " (battery bar unavailable: " + ex.Message + ")");
+                ShowStatus(statusLabel.Text + " (no battery bar: WPF can't run here)");
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private ToolStripItem CreateBatteryBar()
         {
+            // Loads the WPF host type before the item exists: a half-built item can't be finalized.
+            GC.KeepAlive(typeof(StrengthBarHost));
             var bar = new StrengthBarToolStripItem { ToolTipText = "Battery" };
             statusStrip1.Items.Add(bar);
             return bar;
@@ -403,7 +414,9 @@ namespace BioCapture
                     recorder.AddData(definition.Signal, values);
 
                 values = values.Select(definition.GetScaledValue).ToArray();
-                if (definition.Filter != null)
+                // A definition without a design or type has a filter that filters nothing.
+                var filterInfo = definition.FilterInfo;
+                if (filterInfo != null && filterInfo.FilterDesign != FilterDesign.None && filterInfo.FilterType != FilterType.None)
                     values = definition.Filter.FilterData(values);
                 if (definition.NotchFilter != null)
                     values = definition.NotchFilter.FilterData(values);
@@ -481,6 +494,11 @@ namespace BioCapture
         }
 
         private void disconnectToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Disconnect();
+        }
+
+        private void Disconnect()
         {
             StopAcquisition();
             device.CommunicationError -= device_CommunicationError;
@@ -563,7 +581,7 @@ namespace BioCapture
             }
             catch (Exception ex) when (IsWpfMissing(ex))
             {
-                ShowStatus(statusLabel.Text + " (time slider unavailable: " + ex.Message + ")");
+                ShowStatus(statusLabel.Text + " (no time slider: WPF can't run here)");
             }
         }
 
@@ -674,7 +692,7 @@ namespace BioCapture
             }
             catch (Exception ex) when (IsWpfMissing(ex))
             {
-                ShowStatus("Export unavailable: " + ex.Message);
+                ShowStatus("Export needs WPF, which can't run here.");
             }
         }
 
@@ -752,7 +770,7 @@ namespace BioCapture
                 return;
             }
             if (device != null)
-                disconnectToolStripMenuItem.PerformClick();
+                Disconnect();
             CloseRecording();
         }
 

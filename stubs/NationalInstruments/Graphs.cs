@@ -410,7 +410,11 @@ namespace NationalInstruments.UI.WindowsForms
                 left += w + 4 + (HasCaption(y) ? CaptionFont(y).Height + 2 : 0);
             }
             if (XAxes.Count > 0 && XAxes[0].Visible)
-                bottom += LabelFont(XAxes[0]).Height + 4 + (HasCaption(XAxes[0]) ? CaptionFont(XAxes[0]).Height + 2 : 0);
+            {
+                XAxis x = XAxes[0];
+                bottom += LabelFont(x).Height + 4 + (HasCaption(x) ? CaptionFont(x).Height + 2 : 0);
+                right = Math.Max(right, Padding.Right + TextRenderer.MeasureText(Label(x, x.Range.Maximum), LabelFont(x)).Width / 2 + 2);
+            }
             return new Rectangle(r.Left + left, r.Top + top, Math.Max(1, r.Width - left - right), Math.Max(1, r.Height - top - bottom));
         }
 

@@ -45,8 +45,7 @@ namespace RaldaRex.UI.GraphControls
             this.MenuStrip = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.cursorAdd = new System.Windows.Forms.ToolStripMenuItem();
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
-            this.elementHost2 = new System.Windows.Forms.Integration.ElementHost();
-            this.graphSideLabel2 = new RaldaRex.UI.GraphControls.GraphSideLabel();
+            this.elementHost2 = CreateSideLabelHost();
             this.minYLabel = new System.Windows.Forms.Label();
             this.maxYLabel = new System.Windows.Forms.Label();
             ((System.ComponentModel.ISupportInitialize)(this.waveformGraph1)).BeginInit();
@@ -222,7 +221,6 @@ namespace RaldaRex.UI.GraphControls
             this.elementHost2.Size = new System.Drawing.Size(19, 144);
             this.elementHost2.TabIndex = 3;
             this.elementHost2.Text = "elementHost2";
-            this.elementHost2.Child = this.graphSideLabel2;
             // 
             // minYLabel
             // 
@@ -281,8 +279,7 @@ namespace RaldaRex.UI.GraphControls
         protected System.Windows.Forms.ToolStripMenuItem plotAreaColorToolStripMenuItem;
         protected System.Windows.Forms.ToolStripMenuItem yAxisRangeToolStripMenuItem;
         protected System.Windows.Forms.ToolStripMenuItem cursorAdd;
-        private System.Windows.Forms.Integration.ElementHost elementHost2;
-        private RaldaRex.UI.GraphControls.GraphSideLabel graphSideLabel2;
+        private System.Windows.Forms.Control elementHost2;
         private System.Windows.Forms.Label minYLabel;
         private System.Windows.Forms.Label maxYLabel;
     }

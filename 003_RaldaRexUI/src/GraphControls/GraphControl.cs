@@ -87,6 +87,27 @@ namespace RaldaRex.UI.GraphControls
             this.SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint, true);
         }
 
+        /// <summary>
+        /// The WPF side label in its host. Where WPF can't run (Mono) an empty panel holds its place.
+        /// </summary>
+        private static Control CreateSideLabelHost()
+        {
+            try
+            {
+                return NewSideLabelHost();
+            }
+            catch (System.IO.FileNotFoundException)
+            {
+                return new Panel();
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static Control NewSideLabelHost()
+        {
+            return new System.Windows.Forms.Integration.ElementHost { Child = new GraphSideLabel() };
+        }
+
         public GraphControl(double stepSize)
             : this()
         {
@@ -101,7 +122,7 @@ namespace RaldaRex.UI.GraphControls
             {
                 graphLabel = value;
 
-                RaldaRex.UI.GraphControls.GraphSideLabel glabel = (RaldaRex.UI.GraphControls.GraphSideLabel)this.elementHost2.Child;
+                RaldaRex.UI.GraphControls.GraphSideLabel glabel = (RaldaRex.UI.GraphControls.GraphSideLabel)((System.Windows.Forms.Integration.ElementHost)this.elementHost2).Child;
                 glabel.Text = (String)value;
 
                 if (String.IsNullOrEmpty(value)) elementHost2.Visible = false;
@@ -114,7 +135,7 @@ namespace RaldaRex.UI.GraphControls
             set
             {
                 graphLabelBackgroundColor = value;
-                GraphSideLabel glabel = (GraphSideLabel)this.elementHost2.Child;
+                GraphSideLabel glabel = (GraphSideLabel)((System.Windows.Forms.Integration.ElementHost)this.elementHost2).Child;
                 // Converts each GDI+ channel, including alpha, to a WPF colour, because the side
                 // label is a WPF element.
                 glabel.BackgroundColor = System.Windows.Media.Color.FromArgb(graphLabelBackgroundColor.A, graphLabelBackgroundColor.R, graphLabelBackgroundColor.G, graphLabelBackgroundColor.B);

@@ -79,12 +79,12 @@ namespace BioCapture.Recording
             byte[] chunkContents = chunkBuffer.ToArray();
             writer.Close();
             chunkBuffer.Dispose();
+            // ValuesWrittenCount reports only samples in fragments already handed on, not samples
+            // still buffered; it is set first, as a listener may save the header at once.
+            totalValuesCommittedCount = valuesWrittenCount;
             // Listeners get the whole compressed fragment as a byte array, and a fragment with no
             // samples is still raised.
             if (FragmentComplete != null) FragmentComplete(this, new FragmentEventArgs(currentFileName, chunkContents));
-            // ValuesWrittenCount reports only samples in fragments already handed on, not samples
-            // still buffered.
-            totalValuesCommittedCount = valuesWrittenCount;
         }
 
         public void Write(float value)

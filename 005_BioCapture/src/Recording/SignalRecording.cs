@@ -107,9 +107,10 @@ namespace BioCapture.Recording
 			{
 				throw new Exception("Not a valid recording file");
 			}
-            // The zip keeps this file stream open for the object's lifetime; it is released only
-            // through Dispose or when Save moves to a new path.
-            CompressedFile = ZipFile.Read(File.OpenRead(path));
+            // The zip opens and owns this file's stream for the object's lifetime, so a Save to
+            // the same path can reopen it; it is released through Dispose or when Save moves to a
+            // new path.
+            CompressedFile = ZipFile.Read(path);
             foreach (ZipEntry e in CompressedFile.Entries)
             {
                 SortedZipEntryDict[e.FileName] = e;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using BcDataRelay;
 using BioCapture.Recording;
 using RaldaRex.Devices.BioRadio;
@@ -34,9 +35,9 @@ namespace BioCapture.Tests.Core
             return session;
         }
 
-        static SignalRecording<BioRadioSignal> Load(string path)
+        static Task<SignalRecording<BioRadioSignal>> Load(string path)
         {
-            return SignalRecording<BioRadioSignal>.LoadAsync(path, CancellationToken.None).Result;
+            return SignalRecording<BioRadioSignal>.LoadAsync(path, CancellationToken.None);
         }
 
         static string Record(BioCaptureSession session, IDaqDevice device, double[] values, Action<SignalRecorder<BioRadioSignal>> beforeClose = null)
@@ -71,11 +72,13 @@ namespace BioCapture.Tests.Core
                 Assert.True(Math.Abs(expected[i] - actual[i]) < 1e-3, "sample " + i + ": " + actual[i] + " vs " + expected[i]);
         }
 
-        [Fact]
-        public void RecorderRollsFragmentsOverAndReadsBackInOrderWithEventsAndPacketCounts()
+        [Theory]
+        [InlineData(130)]
+        [InlineData(240)] // ends on a fragment boundary, so the last fragment is empty
+        public async Task RecorderRollsFragmentsOverAndReadsBackInOrderWithEventsAndPacketCounts(int seconds)
         {
             var session = OneSignalSession(out var device);
-            int total = Rate * 130;
+            int total = Rate * seconds;
             var values = Enumerable.Range(0, total).Select(n => (double)n).ToArray();
             string path = Record(session, device, values, recorder =>
             {
@@ -85,10 +88,10 @@ namespace BioCapture.Tests.Core
             });
             try
             {
-                using (var recording = Load(path))
+                using (var recording = await Load(path))
                 {
                     var signal = recording.SessionInfo.CustomSignalDefinitions[0].Signal;
-                    Assert.Equal(TimeSpan.FromSeconds(130), recording.RecordingLength);
+                    Assert.Equal(TimeSpan.FromSeconds(seconds), recording.RecordingLength);
                     Assert.Equal(values, recording.ReadValues(signal, new DateTime(0), total + 100, out int read, 1).Take(read));
                     Assert.Equal(total, read);
                     Assert.Equal(values.Skip(Rate * 119).Take(Rate * 2), recording.ReadValues(signal, new DateTime(TimeSpan.FromSeconds(119).Ticks), Rate * 2, out read, 1));
@@ -108,7 +111,7 @@ namespace BioCapture.Tests.Core
         }
 
         [Fact]
-        public void FilteredValuesFollowTheLowpassAndThenTheUpdatedFilter()
+        public async Task FilteredValuesFollowTheLowpassAndThenTheUpdatedFilter()
         {
             var session = OneSignalSession(out var device);
             var def = session.CustomSignalDefinitions[0];
@@ -119,7 +122,7 @@ namespace BioCapture.Tests.Core
             string path = Record(session, device, TwoTones(total));
             try
             {
-                using (var recording = Load(path))
+                using (var recording = await Load(path))
                 {
                     def = recording.SessionInfo.CustomSignalDefinitions[0];
                     var stored = recording.ReadValues(def.Signal, new DateTime(0), total, out int read, 1);
@@ -130,7 +133,7 @@ namespace BioCapture.Tests.Core
                     Assert.True(lowpassed.Skip(Rate).Zip(stored.Skip(Rate), (f, s) => Math.Abs(f - def.GetScaledValue(s))).Max() > 0.5);
 
                     def.FilterInfo = new FilterDefinition { FilterDesign = FilterDesign.Butterworth, FilterType = FilterType.Highpass, Order = 4, SamplingRate = Rate, LowerCutoff = 30 };
-                    recording.UpdateSignalAsync(def, CancellationToken.None).Wait();
+                    await recording.UpdateSignalAsync(def, CancellationToken.None);
                     AssertClose(Expected(stored, def), recording.ReadFilteredValues(def.Signal, new DateTime(0), total, out read, 1));
                     using (var reader = recording.GetSignalProcessedDataReader(def.Signal))
                     {
@@ -146,22 +149,23 @@ namespace BioCapture.Tests.Core
         }
 
         [Fact]
-        public void ChangedSessionIsNoticedAndKeptBySave()
+        public async Task ChangedSessionIsNoticedAndKeptBySave()
         {
             var session = OneSignalSession(out var device);
             session.InitializeSignalDefinitionFromPresets();
             string path = Record(session, device, TwoTones(Rate * 4));
             try
             {
-                using (var recording = Load(path))
+                using (var recording = await Load(path))
                 {
                     Assert.False(recording.HasSessionChanged());
                     recording.SessionInfo.CustomSignalDefinitions[0].NotchOption = NotchFilterOption.SixtyHz;
                     recording.SessionInfo.CustomSignalDefinitions[0].Units = "mV";
                     Assert.True(recording.HasSessionChanged());
                     recording.Save();
+                    Assert.False(recording.HasSessionChanged());
                 }
-                using (var recording = Load(path))
+                using (var recording = await Load(path))
                 {
                     Assert.False(recording.HasSessionChanged());
                     Assert.Equal(NotchFilterOption.SixtyHz, recording.SessionInfo.CustomSignalDefinitions[0].NotchOption);
@@ -176,11 +180,12 @@ namespace BioCapture.Tests.Core
         }
 
         [Fact]
-        public void ImporterTurnsAnSdCardFileIntoARecording()
+        public async Task ImporterTurnsAnSdCardFileIntoARecording()
         {
             var config = new BioRadioConfiguration { Name = "Import", SampleRate = Rate };
             config.BioPotentialChannels[0].Enabled = true;
             config.BioPotentialChannels[0].PresetCode = (ushort)SignalPresets.ECG;
+            config.BioPotentialChannels[0].Gain = 1;
             config.BioPotentialChannels[1].Enabled = true;
             config.BioPotentialChannels[1].BitResolution = 24;
             config.BioPotentialChannels[1].Gain = 2;
@@ -190,9 +195,9 @@ namespace BioCapture.Tests.Core
             try
             {
                 StandInSdCard.Write(sdFile, config, start, 10, new[] { 4.0 });
-                new BioRadioRecordingImporter().ConvertBioRadioFileAsync(sdFile, output, null, "test").Wait();
+                await new BioRadioRecordingImporter().ConvertBioRadioFileAsync(sdFile, output, null, "test");
 
-                using (var recording = Load(output))
+                using (var recording = await Load(output))
                 {
                     var defs = recording.SessionInfo.CustomSignalDefinitions;
                     Assert.Equal(8, defs.Count);
@@ -211,7 +216,7 @@ namespace BioCapture.Tests.Core
                         for (int k = 0; k < read; k++)
                         {
                             double expected = StandInWaveform.BioPotential(c + 1, channel.BitResolution, Rate, k) / Math.Pow(2, channel.BitResolution - 1) * 4.5 / channel.Gain;
-                            Assert.True(Math.Abs(values[k] - expected) < 1e-6, defs[c].Signal.Name + " sample " + k);
+                            Assert.True(Math.Abs(values[k] - expected) < 1e-6, defs[c].Signal.Name + " sample " + k + ": " + values[k] + " vs " + expected);
                         }
                     }
                     var marker = Assert.Single(recording.EventList);
