@@ -198,6 +198,7 @@ namespace BioCapture
         private void CreateNotchFilter()
         {
             double upperCutoff, lowerCutoff;
+            notchFilter = null;
             switch (NotchOption)
             {
                 default:

@@ -37,6 +37,18 @@ namespace BioCapture.Tests.Core
         }
 
         [Fact]
+        public void NotchFollowsTheSelectedOptionBackToNone()
+        {
+            var channel = new BioPotentialChannelConfiguration { ChannelIndex = 1, Enabled = true };
+            var def = new CustomSignalDefinition(new BioPotentialSignal(new SignalGroup(), null, 250, channel));
+
+            def.NotchOption = NotchFilterOption.FiftyHz;
+            Assert.NotNull(def.NotchFilter);
+            def.NotchOption = NotchFilterOption.None;
+            Assert.Null(def.NotchFilter);
+        }
+
+        [Fact]
         public void JsonConverterRoundTripsChangedChannelsAndExternalSensors()
         {
             var config = new BioRadioConfiguration { Name = "Json", SampleRate = 1000, Termination = BioPotentialTermination.SingleEnded, PatientGroundDriven = true };
