@@ -30,6 +30,7 @@ namespace RaldaRex.UI.FilterControls
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FilterForm));
             this.comboBoxFilterType = new System.Windows.Forms.ComboBox();
             this.filterDefinitionBindingSource = new System.Windows.Forms.BindingSource(this.components);
             this.label1 = new System.Windows.Forms.Label();
@@ -344,6 +345,7 @@ namespace RaldaRex.UI.FilterControls
             this.Controls.Add(this.label1);
             this.Controls.Add(this.comboBoxFilterType);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
+            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "FilterForm";
