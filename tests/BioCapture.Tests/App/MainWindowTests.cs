@@ -61,20 +61,7 @@ namespace BioCapture.Tests.App
             {
                 Click(window, "connectToolStripMenuItem");
                 var before = window.Graphs.ToList();
-                using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
-                {
-                    timer.Tick += (s, e) =>
-                    {
-                        var dialog = Application.OpenForms.OfType<BioRadioConfigurationForm>().FirstOrDefault();
-                        if (dialog == null)
-                            return;
-                        timer.Stop();
-                        ((ComboBox)dialog.Controls.Find("SampleRate", true).Single()).SelectedItem = 250;
-                        ((Button)dialog.Controls.Find("OK", true).Single()).PerformClick();
-                    };
-                    timer.Start();
-                    Click(window, "configureToolStripMenuItem");
-                }
+                Configure(window, dialog => ((ComboBox)dialog.Controls.Find("SampleRate", true).Single()).SelectedItem = 250);
 
                 Assert.Equal("Device configured.", window.StatusText);
                 Assert.Equal(250, window.Device.GetConfiguration().SampleRate);
@@ -82,6 +69,32 @@ namespace BioCapture.Tests.App
                 Assert.All(window.Graphs, g => Assert.DoesNotContain(g, before));
                 Assert.All(window.Graphs, g => Assert.Equal(250, g.SignalDefinition.Signal.SamplesPerSecond));
             });
+        }
+
+        [Fact]
+        public void ConfigureStartsFromTheCommandLineConfigurationFile()
+        {
+            var fromFile = StandInRelayServer.DefaultConfiguration();
+            fromFile.Name = "FromFile";
+            string json = Path.Combine(folder, "config.json");
+            File.WriteAllText(json, new BioRadioConfigurationJsonConverter().GetJson(fromFile));
+            Assert.True(CommandLine.Parser.Default.ParseArguments(new[] { "-c", json }, CommandLineOptions.Current));
+            try
+            {
+                RunWindow(window =>
+                {
+                    Click(window, "connectToolStripMenuItem");
+                    string shown = null;
+                    Configure(window, dialog => shown = dialog.Controls.Find("Name", true).Single().Text);
+
+                    Assert.Equal("FromFile", shown);
+                    Assert.Equal("FromFile", window.Device.GetConfiguration().Name);
+                });
+            }
+            finally
+            {
+                CommandLineOptions.Current.DeviceConfigFilePath = null;
+            }
         }
 
         [Fact]
@@ -137,6 +150,35 @@ namespace BioCapture.Tests.App
         }
 
         [Fact]
+        public void PrintDrawsTheGraphsOntoThePage()
+        {
+            string sdCard = Path.Combine(folder, "sdcard.bin");
+            string path = Path.Combine(folder, "print.bcrx");
+            StandInSdCard.Write(sdCard, StandInRelayServer.DefaultConfiguration(), DateTime.Now, 2, new double[0]);
+
+            RunWindow(window =>
+            {
+                Assert.True(Await(window.ImportBioRadioFileAsync(sdCard, path)), window.StatusText);
+                Await(window.OpenRecordingAsync(path));
+                // As File > Print fills the document; no printer here, so its page goes to a bitmap.
+                var page = new System.Drawing.Bitmap(1100, 850);
+                using (var graphics = System.Drawing.Graphics.FromImage(page))
+                using (var document = new PagePrinter { GraphControlsToPrint = window.Graphs.Cast<RaldaRex.UI.GraphControls.GraphControl>().ToList() })
+                {
+                    graphics.Clear(System.Drawing.Color.Black);
+                    document.PrintPage(new System.Drawing.Printing.PrintPageEventArgs(graphics, new System.Drawing.Rectangle(50, 50, 1000, 750), new System.Drawing.Rectangle(0, 0, 1100, 850), null));
+                }
+
+                // One band of the margin height per graph, captured on white; outside the margins
+                // the page is untouched.
+                int band = 750 / window.Graphs.Count;
+                for (int i = 0; i < window.Graphs.Count; i++)
+                    Assert.NotEqual(System.Drawing.Color.Black.ToArgb(), page.GetPixel(550, 50 + band * i + band / 2).ToArgb());
+                Assert.Equal(System.Drawing.Color.Black.ToArgb(), page.GetPixel(20, 425).ToArgb());
+            });
+        }
+
+        [Fact]
         public void ChangedNotchRefiltersAndSaveRecordingKeepsIt()
         {
             string sdCard = Path.Combine(folder, "sdcard.bin");
@@ -158,6 +200,35 @@ namespace BioCapture.Tests.App
 
             using (var recording = SignalRecording<BioRadioSignal>.LoadAsync(path, CancellationToken.None).Result)
                 Assert.Equal(NotchFilterOption.SixtyHz, recording.SessionInfo.CustomSignalDefinitions[0].NotchOption);
+        }
+
+        private sealed class PagePrinter : GraphPrintDocument
+        {
+            public void PrintPage(System.Drawing.Printing.PrintPageEventArgs e)
+            {
+                OnPrintPage(e);
+            }
+        }
+
+        /// <summary>
+        /// Device > Configure, with <paramref name="edit"/> done in the dialog before its OK.
+        /// </summary>
+        private static void Configure(MainWindow window, Action<BioRadioConfigurationForm> edit)
+        {
+            using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.OfType<BioRadioConfigurationForm>().FirstOrDefault();
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    edit(dialog);
+                    ((Button)dialog.Controls.Find("OK", true).Single()).PerformClick();
+                };
+                timer.Start();
+                Click(window, "configureToolStripMenuItem");
+            }
         }
 
         private static void Click(MainWindow window, string itemName)
