@@ -166,7 +166,7 @@ namespace BioCapture.Tests.App
                 using (var document = new PagePrinter { GraphControlsToPrint = window.Graphs.Cast<RaldaRex.UI.GraphControls.GraphControl>().ToList() })
                 {
                     graphics.Clear(System.Drawing.Color.Black);
-                    document.PrintPage(new System.Drawing.Printing.PrintPageEventArgs(graphics, new System.Drawing.Rectangle(50, 50, 1000, 750), new System.Drawing.Rectangle(0, 0, 1100, 850), null));
+                    document.PrintOnePage(new System.Drawing.Printing.PrintPageEventArgs(graphics, new System.Drawing.Rectangle(50, 50, 1000, 750), new System.Drawing.Rectangle(0, 0, 1100, 850), null));
                 }
 
                 // One band of the margin height per graph, captured on white; outside the margins
@@ -204,7 +204,7 @@ namespace BioCapture.Tests.App
 
         private sealed class PagePrinter : GraphPrintDocument
         {
-            public void PrintPage(System.Drawing.Printing.PrintPageEventArgs e)
+            public void PrintOnePage(System.Drawing.Printing.PrintPageEventArgs e)
             {
                 OnPrintPage(e);
             }
