@@ -17,7 +17,6 @@ using RaldaRex.Devices.BioRadio.Configuration;
 using RaldaRex.Devices.Common;
 using RaldaRex.Devices.Common.TransportLayer;
 using RaldaRex.SignalProcessing.EventMarkers;
-using RaldaRex.SignalProcessing.Filtering;
 using RaldaRex.UI.BioRadio;
 using RaldaRex.UI.FilterControls;
 using RaldaRex.UI.GraphControls;
@@ -36,6 +35,8 @@ namespace BioCapture
         /// Seconds shown by each graph at once, as BioCaptureGraphControl sets its X axis.
         /// </summary>
         private static readonly TimeSpan ViewSpan = TimeSpan.FromSeconds(5);
+
+        private const string RecordingFileFilter = "BioCapture recording (*.bcrx)|*.bcrx";
 
         private readonly string recordingPathToOpen;
         private readonly BioRadioDeviceManager deviceManager = new BioRadioDeviceManager();
@@ -414,9 +415,7 @@ namespace BioCapture
                     recorder.AddData(definition.Signal, values);
 
                 values = values.Select(definition.GetScaledValue).ToArray();
-                // A definition without a design or type has a filter that filters nothing.
-                var filterInfo = definition.FilterInfo;
-                if (filterInfo != null && filterInfo.FilterDesign != FilterDesign.None && filterInfo.FilterType != FilterType.None)
+                if (definition.Filter != null)
                     values = definition.Filter.FilterData(values);
                 if (definition.NotchFilter != null)
                     values = definition.NotchFilter.FilterData(values);
@@ -459,7 +458,7 @@ namespace BioCapture
 
         private void recordToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            using (var dialog = new SaveFileDialog { Filter = "BioCapture recording (*.bcrx)|*.bcrx", DefaultExt = "bcrx" })
+            using (var dialog = new SaveFileDialog { Filter = RecordingFileFilter, DefaultExt = "bcrx" })
             {
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                     StartRecording(dialog.FileName);
@@ -516,7 +515,7 @@ namespace BioCapture
 
         private async void openRecordingToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            using (var dialog = new OpenFileDialog { Filter = "BioCapture recording (*.bcrx)|*.bcrx" })
+            using (var dialog = new OpenFileDialog { Filter = RecordingFileFilter })
             {
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                     await OpenRecordingAsync(dialog.FileName);
@@ -722,7 +721,7 @@ namespace BioCapture
                     return;
                 inputFile = dialog.FileName;
             }
-            using (var dialog = new SaveFileDialog { Filter = "BioCapture recording (*.bcrx)|*.bcrx", DefaultExt = "bcrx", FileName = Path.GetFileNameWithoutExtension(inputFile) + ".bcrx" })
+            using (var dialog = new SaveFileDialog { Filter = RecordingFileFilter, DefaultExt = "bcrx", FileName = Path.GetFileNameWithoutExtension(inputFile) + ".bcrx" })
             {
                 if (dialog.ShowDialog(this) != DialogResult.OK)
                     return;

@@ -21,8 +21,7 @@ namespace BioCapture.Recording
         private void ProcessFilteredData(CustomSignalDefinition signalDef, CancellationToken ct)
         {
             var signal = signalDef.Signal as TSignal;
-            var info = signalDef.FilterInfo;
-            IFilter customFilter = (info == null || info.FilterDesign == FilterDesign.None || info.FilterType == FilterType.None) ? null : info.GetNewFilter();
+            IFilter customFilter = signalDef.FilterInfo == null ? null : signalDef.FilterInfo.GetNewFilter();
             IFilter notchFilter = signalDef.NotchFilter;
             notchFilter?.Reset();
 

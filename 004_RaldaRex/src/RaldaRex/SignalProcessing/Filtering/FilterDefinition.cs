@@ -295,9 +295,12 @@ namespace RaldaRex.SignalProcessing.Filtering
     {
         NationalInstruments.Analysis.Dsp.Filters.IFilter _filter;
 
+        /// <summary>
+        /// Returns the data unchanged when no inner filter was built.
+        /// </summary>
         public double[] FilterData(double[] data)
         {
-            return _filter.FilterData(data);
+            return _filter == null ? data : _filter.FilterData(data);
         }
 
         /// <summary>
