@@ -132,14 +132,9 @@ namespace BioCapture.Tests.App
         [Fact]
         public void ImportedSdCardFileOpensWithOneGraphPerSignal()
         {
-            string sdCard = Path.Combine(folder, "sdcard.bin");
-            string path = Path.Combine(folder, "imported.bcrx");
-            StandInSdCard.Write(sdCard, StandInRelayServer.DefaultConfiguration(), DateTime.Now, 3, new[] { 1.0 });
-
             RunWindow(window =>
             {
-                Assert.True(Await(window.ImportBioRadioFileAsync(sdCard, path)), window.StatusText);
-                Await(window.OpenRecordingAsync(path));
+                ImportAndOpen(window, "imported", 3, 1.0);
 
                 Assert.NotNull(window.Recording);
                 Assert.Single(window.Recording.EventList);
@@ -152,14 +147,9 @@ namespace BioCapture.Tests.App
         [Fact]
         public void PrintDrawsTheGraphsOntoThePage()
         {
-            string sdCard = Path.Combine(folder, "sdcard.bin");
-            string path = Path.Combine(folder, "print.bcrx");
-            StandInSdCard.Write(sdCard, StandInRelayServer.DefaultConfiguration(), DateTime.Now, 2, new double[0]);
-
             RunWindow(window =>
             {
-                Assert.True(Await(window.ImportBioRadioFileAsync(sdCard, path)), window.StatusText);
-                Await(window.OpenRecordingAsync(path));
+                ImportAndOpen(window, "print", 2);
                 // As File > Print fills the document; no printer here, so its page goes to a bitmap.
                 var page = new System.Drawing.Bitmap(1100, 850);
                 using (var graphics = System.Drawing.Graphics.FromImage(page))
@@ -181,14 +171,10 @@ namespace BioCapture.Tests.App
         [Fact]
         public void ChangedNotchRefiltersAndSaveRecordingKeepsIt()
         {
-            string sdCard = Path.Combine(folder, "sdcard.bin");
-            string path = Path.Combine(folder, "notch.bcrx");
-            StandInSdCard.Write(sdCard, StandInRelayServer.DefaultConfiguration(), DateTime.Now, 2, new double[0]);
-
+            string path = null;
             RunWindow(window =>
             {
-                Assert.True(Await(window.ImportBioRadioFileAsync(sdCard, path)), window.StatusText);
-                Await(window.OpenRecordingAsync(path));
+                path = ImportAndOpen(window, "notch", 2);
                 var graph = window.Graphs[0];
                 graph.SelectedNotchFilter = NotchFilterOption.SixtyHz;
                 Assert.True(PumpUntil(() => window.StatusText.StartsWith("Filtered"), 10000), window.StatusText);
@@ -229,6 +215,20 @@ namespace BioCapture.Tests.App
                 timer.Start();
                 Click(window, "configureToolStripMenuItem");
             }
+        }
+
+        /// <summary>
+        /// Writes a stand-in SD-card file of the given length, imports it to name.bcrx through the
+        /// window and opens that; returns its path.
+        /// </summary>
+        private string ImportAndOpen(MainWindow window, string name, double seconds, params double[] markerSeconds)
+        {
+            string sdCard = Path.Combine(folder, name + ".bin");
+            string path = Path.Combine(folder, name + ".bcrx");
+            StandInSdCard.Write(sdCard, StandInRelayServer.DefaultConfiguration(), DateTime.Now, seconds, markerSeconds);
+            Assert.True(Await(window.ImportBioRadioFileAsync(sdCard, path)), window.StatusText);
+            Await(window.OpenRecordingAsync(path));
+            return path;
         }
 
         private static void Click(MainWindow window, string itemName)
