@@ -318,7 +318,7 @@ namespace BioCapture
             if (!string.IsNullOrEmpty(CommandLineOptions.Current.DeviceConfigFilePath))
                 config = new BioRadioConfigurationJsonConverter().DeserializeJson(File.ReadAllText(CommandLineOptions.Current.DeviceConfigFilePath));
             else
-                config = (BioRadioConfiguration)device.GetConfiguration().Clone();
+                config = device.GetConfiguration();
 
             using (var dialog = new BioRadioConfigurationForm(config))
             {

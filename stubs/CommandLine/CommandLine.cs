@@ -62,7 +62,7 @@ namespace CommandLine
                     ? optionProperties.FirstOrDefault(p => p.Option.LongName == arg.Substring(2))
                     : arg.Length == 2 ? optionProperties.FirstOrDefault(p => p.Option.ShortName == arg[1]) : null;
                 if (match == null)
-                    return Fail(options, "Unknown option: " + arg);
+                    return Fail(optionProperties.Select(p => p.Option), "Unknown option: " + arg);
 
                 if (match.Property.PropertyType == typeof(bool))
                 {
@@ -71,7 +71,7 @@ namespace CommandLine
                 else
                 {
                     if (i + 1 >= args.Length || (args[i + 1].StartsWith("-") && args[i + 1].Length > 1))
-                        return Fail(options, "Option " + arg + " needs a value.");
+                        return Fail(optionProperties.Select(p => p.Option), "Option " + arg + " needs a value.");
                     match.Property.SetValue(options, Convert.ChangeType(args[++i], match.Property.PropertyType), null);
                 }
                 seen.Add(match.Property);
@@ -79,22 +79,18 @@ namespace CommandLine
 
             var missing = optionProperties.FirstOrDefault(p => p.Option.Required && !seen.Contains(p.Property));
             if (missing != null)
-                return Fail(options, "Required option --" + missing.Option.LongName + " is missing.");
+                return Fail(optionProperties.Select(p => p.Option), "Required option --" + missing.Option.LongName + " is missing.");
             return true;
         }
 
-        private bool Fail(object options, string message)
+        private bool Fail(IEnumerable<OptionAttribute> options, string message)
         {
             if (helpWriter != null)
             {
                 helpWriter.WriteLine(message);
                 helpWriter.WriteLine("Usage:");
-                foreach (var p in options.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    var option = p.GetCustomAttributes(typeof(OptionAttribute), true).OfType<OptionAttribute>().FirstOrDefault();
-                    if (option != null)
-                        helpWriter.WriteLine("  -{0}, --{1}{2}  {3}", option.ShortName, option.LongName, option.Required ? " (required)" : "", option.HelpText);
-                }
+                foreach (var option in options)
+                    helpWriter.WriteLine("  -{0}, --{1}{2}  {3}", option.ShortName, option.LongName, option.Required ? " (required)" : "", option.HelpText);
             }
             return false;
         }
