@@ -1,5 +1,6 @@
-// Example of the RaldaRex.UI PowerSpectrum control: the power spectrum of a test signal (a 10 Hz
-// tone with some noise, sampled at 128 Hz), computed with NWaves and plotted with PlotXY.
+// Example of the RaldaRex.UI PowerSpectrum control: the power spectrum of a test signal (one second
+// of a 10 Hz tone with some noise, sampled at 128 Hz, as the control's "Spectrum Sample Size" box
+// shows), computed with NWaves and plotted with PlotXY.
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -13,7 +14,7 @@ namespace PowerSpectrumExample
         [STAThread]
         static void Main()
         {
-            const int rate = 128, size = 1024;
+            const int rate = 128, size = rate;
             const double tone = 10;
             var random = new Random(1);
             float[] signal = Enumerable.Range(0, size)
