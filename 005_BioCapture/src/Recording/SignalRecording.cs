@@ -244,8 +244,8 @@ namespace BioCapture.Recording
 		public async Task UpdateSignalAsync(CustomSignalDefinition signalDef, CancellationToken ct)
 		{
             var task = Task.Run(() => ProcessFilteredData(signalDef, ct));
-            // The task is tracked with the load tasks; this does not cancel or replace a run
-            // already in progress for the same signal.
+            // The task is tracked with the load tasks; it waits for a run already in progress for
+            // the same signal rather than cancelling it.
             _ongoingProcessingTasks.Add(task);
             await task;
 		}

@@ -149,6 +149,29 @@ namespace BioCapture.Tests.Core
         }
 
         [Fact]
+        public async Task OverlappingUpdatesOfOneNotchedSignalGiveWhatOneRunGives()
+        {
+            var session = OneSignalSession(out var device);
+            session.CustomSignalDefinitions[0].NotchOption = NotchFilterOption.SixtyHz;
+            int total = Rate * 120;
+            string path = Record(session, device, TwoTones(total));
+            try
+            {
+                using (var recording = await Load(path))
+                {
+                    var def = recording.SessionInfo.CustomSignalDefinitions[0];
+                    var single = recording.ReadFilteredValues(def.Signal, new DateTime(0), total, out int read, 1);
+                    await Task.WhenAll(recording.UpdateSignalAsync(def, CancellationToken.None), recording.UpdateSignalAsync(def, CancellationToken.None));
+                    AssertClose(single, recording.ReadFilteredValues(def.Signal, new DateTime(0), total, out read, 1));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public async Task ChangedSessionIsNoticedAndKeptBySave()
         {
             var session = OneSignalSession(out var device);
