@@ -644,12 +644,6 @@ namespace NationalInstruments.UI.WindowsForms
             PlotY(data, Range.ToDouble(start), increment.Ticks / 1e7);
         }
 
-        /// <summary>Appends to the first plot, keeping its newest HistoryCapacity points.</summary>
-        public void PlotYAppend(double[] data)
-        {
-            PlotYAppend(data, Plots[0].Increment);
-        }
-
         /// <summary>Appends with the given spacing, which an empty plot takes as its own.</summary>
         public void PlotYAppend(double[] data, TimeSpan increment)
         {

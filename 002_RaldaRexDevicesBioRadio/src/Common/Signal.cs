@@ -30,11 +30,6 @@ namespace RaldaRex.Devices.Common
 
         public int Capacity { get; private set; }
 
-        public int Count
-        {
-            get { return values.Count; }
-        }
-
         /// <summary>Throws InternalBufferOverflowException when the buffer already holds Capacity samples.</summary>
         internal void Add(long value)
         {

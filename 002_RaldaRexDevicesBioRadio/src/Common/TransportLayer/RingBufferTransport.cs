@@ -22,11 +22,6 @@ namespace RaldaRex.Devices.Common.TransportLayer
             ring = new byte[capacity];
         }
 
-        public override bool IsOpen
-        {
-            get { return true; }
-        }
-
         public override void Open() { }
 
         public override void Close() { }

@@ -17,11 +17,6 @@ namespace RaldaRex.Devices.Common.TransportLayer
         /// <summary>Opens the stream to the device; throws IOException when it can't.</summary>
         protected abstract Stream OpenStream();
 
-        public override bool IsOpen
-        {
-            get { lock (sync) return stream != null; }
-        }
-
         public override void Open()
         {
             lock (sync)

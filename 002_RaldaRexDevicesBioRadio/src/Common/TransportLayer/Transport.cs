@@ -13,8 +13,6 @@ namespace RaldaRex.Devices.Common.TransportLayer
     {
         public event BytesReceivedHandler BytesReceived;
 
-        public abstract bool IsOpen { get; }
-
         public abstract void Open();
 
         public abstract void Close();
