@@ -2,6 +2,7 @@ using BioCapture.Recording;
 using RaldaRex.Devices.BioRadio;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -32,9 +33,9 @@ namespace BioCapture
             this.shouldUseRealTime = shouldUseRealTime;
             signalReaderDict = new Dictionary<CustomSignalDefinition, BinaryReader>();
 
-            // The top rate is taken over every signal in the session, not only the exported ones.
+            // The top rate is taken over the exported signals, so at least one of them is fast.
             // A signal counts as fast only when its rate exactly equals that rate.
-            var highestRate = this.Recording.SessionInfo.CustomSignalDefinitions.Max(p => p.Signal.SamplesPerSecond);
+            var highestRate = signalsToExport.Where(p => p != null).Max(p => p.Signal.SamplesPerSecond);
 
             foreach (var signal in signalsToExport)
             {
@@ -85,10 +86,6 @@ namespace BioCapture
 
                 int eventsWritten = 0;
 
-                int slowSignalUpsampleCount = 0;
-                if (fastSignals.Count > 0 && slowSignals.Count > 0)
-                    slowSignalUpsampleCount = fastSignals[0].Signal.SamplesPerSecond / slowSignals[0].Signal.SamplesPerSecond;
-
                 int slowSamplesWritten = 0;
                 List<double> slowValues = new List<double>();
 
@@ -96,14 +93,14 @@ namespace BioCapture
                 {
                     // The first slow values are loaded before the first row is written, so that
                     // row has slow columns.
-                    LoadNextSlowValues(slowValues);
+                    LoadNextSlowValues(slowValues, 0);
 
                     while (true)
                     {
                         // The loop has no other exit. It stops when the first reader's stream is
                         // used up, or when any ReadSingle runs past its end. Both raise
                         // EndOfStreamException, and the catch below treats that as normal
-                        // completion and closes the readers.
+                        // completion. The finally closes the readers on every exit.
                         if (signalReaderDict.Any() && signalReaderDict.Values.First().BaseStream.Position >= signalReaderDict.Values.First().BaseStream.Length)
                         {
                             throw new EndOfStreamException();
@@ -113,7 +110,7 @@ namespace BioCapture
 
                         WriteFastSignals(writer);
 
-                        WriteSlowSignals(writer, slowSignalUpsampleCount, ref slowSamplesWritten, slowValues);
+                        WriteSlowSignals(writer, ref slowSamplesWritten, slowValues);
 
                         WriteEventMarkers(writer, totalRelativeTime, timeInterval, eventsWritten);
                         writer.WriteLine();
@@ -129,6 +126,9 @@ namespace BioCapture
                     }
                 }
                 catch (EndOfStreamException)
+                {
+                }
+                finally
                 {
                     foreach (var reader in signalReaderDict.Values)
                     {
@@ -159,20 +159,19 @@ namespace BioCapture
             }
         }
 
-        private void WriteSlowSignals(StreamWriter writer, int slowSignalUpsampleCount, ref int slowSamplesWritten, List<double> slowValues)
+        private void WriteSlowSignals(StreamWriter writer, ref int slowSamplesWritten, List<double> slowValues)
         {
+            // The first row's values were loaded before the loop. Later rows load theirs here,
+            // after the end check, so streams that end together stop the export between rows.
+            if (slowSamplesWritten > 0)
+                LoadNextSlowValues(slowValues, slowSamplesWritten);
+            slowSamplesWritten++;
+
             foreach (var value in slowValues)
             {
                 double v = value;
-                writer.Write(v);
+                writer.Write(v.ToString(CultureInfo.InvariantCulture));
                 writer.Write(delimiter);
-            }
-
-            // With a count of 0 or 1, new slow values are read on every row.
-            if (++slowSamplesWritten >= slowSignalUpsampleCount)
-            {
-                LoadNextSlowValues(slowValues);
-                slowSamplesWritten = 0;
             }
         }
 
@@ -184,7 +183,7 @@ namespace BioCapture
             {
                 double val = signalReaderDict[signal].ReadSingle();
 
-                writer.Write(val);
+                writer.Write(val.ToString(CultureInfo.InvariantCulture));
                 writer.Write(delimiter);
             }
         }
@@ -202,14 +201,22 @@ namespace BioCapture
             }
         }
 
-        void LoadNextSlowValues(List<double> slowValues)
+        void LoadNextSlowValues(List<double> slowValues, int row)
         {
-            slowValues.Clear();
-
+            int i = 0;
             foreach (var signal in slowSignals.OrderBy(s => s.Signal.Configuration.ChannelIndex))
             {
-                double val = signalReaderDict[signal].ReadSingle();
-                slowValues.Add(val);
+                // Each slow signal keeps its value for as many rows as the fast rate is a
+                // multiple of its own rate, for example 4 rows for 64 Hz beside 256 Hz.
+                if (row % (fastSignals[0].Signal.SamplesPerSecond / signal.Signal.SamplesPerSecond) == 0)
+                {
+                    double val = signalReaderDict[signal].ReadSingle();
+                    if (i < slowValues.Count)
+                        slowValues[i] = val;
+                    else
+                        slowValues.Add(val);
+                }
+                i++;
             }
         }
 

@@ -98,7 +98,8 @@ namespace BioCapture
 
                     var rect = new Rectangle(e.MarginBounds.X, y, adjustedWidth, graphHeight);
 
-                    e.Graphics.DrawImage(Image.FromHbitmap(b.GetHbitmap()), rect, 0, 0, b.Width, b.Height, GraphicsUnit.Pixel);
+                    using (b)
+                        e.Graphics.DrawImage(b, rect, 0, 0, b.Width, b.Height, GraphicsUnit.Pixel);
                     y += graphHeight;
                 }
             }

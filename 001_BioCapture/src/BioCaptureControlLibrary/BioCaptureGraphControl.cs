@@ -192,11 +192,13 @@ namespace BioCaptureControlLibrary
 
         private void propertiesItem_Click(object sender, EventArgs e)
         {
-            CustomSignalDefinitionForm customSignalDefinitionForm = new CustomSignalDefinitionForm(SignalDefinition);
-            // The caption is refreshed only when the dialog is confirmed with OK.
-            if (customSignalDefinitionForm.ShowDialog() == DialogResult.OK)
+            using (CustomSignalDefinitionForm customSignalDefinitionForm = new CustomSignalDefinitionForm(SignalDefinition))
             {
-                waveformGraph1.YAxes[0].Caption = SignalDefinition.Units;
+                // The caption is refreshed only when the dialog is confirmed with OK.
+                if (customSignalDefinitionForm.ShowDialog() == DialogResult.OK)
+                {
+                    waveformGraph1.YAxes[0].Caption = SignalDefinition.Units;
+                }
             }
         }
 
@@ -248,7 +250,12 @@ namespace BioCaptureControlLibrary
         public CustomSignalDefinition SignalDefinition
         {
             get { return signalDefinition; }
-            set { signalDefinition = value; }
+            set
+            {
+                signalDefinition.PropertyChanged -= signalDefinition_PropertyChanged;
+                signalDefinition = value;
+                signalDefinition.PropertyChanged += signalDefinition_PropertyChanged;
+            }
         }
 
 
@@ -300,6 +307,8 @@ namespace BioCaptureControlLibrary
             {
                 components.Dispose();
             }
+            if (disposing)
+                signalDefinition.PropertyChanged -= signalDefinition_PropertyChanged;
             base.Dispose(disposing);
         }
 
