@@ -264,8 +264,9 @@ namespace RaldaRex.Devices.BioRadio
 				catch (Exception ex)
 				{
 					System.Diagnostics.Trace.TraceError(string.Format("Exception thrown at StartAcquisition: {0}", ex.Message));
-					// If the start command fails, IsAcquiring is cleared, but the data handler
-					// stays subscribed.
+					// If the start command fails, IsAcquiring is cleared and the data handler
+					// unsubscribed, so a retry subscribes it once.
+					base.Connection.DataMessageReceived -= this.ProcessPacketForSignalData;
 					this.IsAcquiring = false;
 					throw;
 				}
@@ -320,28 +321,32 @@ namespace RaldaRex.Devices.BioRadio
 		public override void SetDeviceTime()
 		{
 			// If the device is locked, it is unlocked to set the clock and locked again
-			// afterwards. An out-of-tolerance throw leaves it unlocked.
+			// afterwards, also when a command or the tolerance check throws.
 			bool releaseLock = this.IsDeviceLocked;
 
 			if (releaseLock)
 				UnlockDevice();
 
-			
-			DateTime now = DateTime.Now;
-			SetDeviceTime(now);
-
-			DateTime setNow = GetDeviceTime();
-
-			double difference = (setNow - now).TotalSeconds;
-
-			// Read-back time must be within 10 seconds of the time that was set.
-			if (Math.Abs( difference) > DateTimeTolerance)
+			try
 			{
-				throw new Exception(string.Format("System time and device time out of tolerance +/- {0}", DateTimeTolerance));
-			}
+				DateTime now = DateTime.Now;
+				SetDeviceTime(now);
 
-			if (releaseLock)
-				LockDevice();
+				DateTime setNow = GetDeviceTime();
+
+				double difference = (setNow - now).TotalSeconds;
+
+				// Read-back time must be within 10 seconds of the time that was set.
+				if (Math.Abs( difference) > DateTimeTolerance)
+				{
+					throw new Exception(string.Format("System time and device time out of tolerance +/- {0}", DateTimeTolerance));
+				}
+			}
+			finally
+			{
+				if (releaseLock)
+					LockDevice();
+			}
 		}
 
 
@@ -1253,9 +1258,9 @@ namespace RaldaRex.Devices.BioRadio
 
 			BioRadioConfiguration getConfig = GetConfiguration();
 
-			// This compares with != as defined for BioRadioConfiguration. Unless that operator is
-			// overloaded, it compares references.
-			if (this.Config != getConfig)
+			// GetConfiguration has already made this.Config the read-back object, so the
+			// configuration that was sent is compared with it, by value.
+			if (!Config.Equals(getConfig))
 			{
 				throw new Exception("Set Configuration failed. The get value differs from the set value.");
 			}

@@ -263,9 +263,10 @@ namespace RaldaRex.Devices.BioRadio.Configuration
             using (MemoryStream stream = new MemoryStream())
             {
                 BinaryWriter writer = new BinaryWriter(stream, Encoding.ASCII);
-                // Padding with NULs keeps the block a fixed 16 bytes for names within the ASCII
-                // range, and DecodeAscii stops at the first NUL when reading it back.
-                byte[] nameBytes = Encoding.UTF8.GetBytes(Name.PadRight(MaxNameLength,'\0'));
+                // ASCII gives one byte per character (others become '?'), so padding with NULs
+                // keeps the block a fixed 16 bytes, and DecodeAscii stops at the first NUL when
+                // reading it back.
+                byte[] nameBytes = Encoding.ASCII.GetBytes(Name.PadRight(MaxNameLength,'\0'));
                 writer.Write(nameBytes);
                 writer.Write((byte)this.ConfigFlags);
                 writer.Write((byte)this.FrequencyMultiplier);
@@ -296,11 +297,11 @@ namespace RaldaRex.Devices.BioRadio.Configuration
                 {
                     return false;
                 }
-                // Only the first 8 channels (the bio-potential ones) take part in equality. The
-                // event marker, MEMS and external sensors are ignored.
-                for (int c = 0; c < this.BioPotentialChannels.Count; c++)
+                // Every channel takes part in equality: the bio-potential ones, the event marker,
+                // MEMS and the external sensors.
+                for (int c = 0; c < this.Channels.Count; c++)
                 {
-                    if (this.BioPotentialChannels[c] != null || other.BioPotentialChannels[c] != null)
+                    if (this.Channels[c] != null || other.Channels[c] != null)
                     {
                         if (!this.Channels[c].Equals(other.Channels[c]))
                         {
@@ -443,11 +444,10 @@ namespace RaldaRex.Devices.BioRadio.Configuration
 
             public IEnumerator<ChannelConfiguration> GetEnumerator()
             {
-                // Enumeration yields MEMS before the event marker, which is the reverse of the
-                // indexer order (8 is the event marker, 9 is MEMS).
+                // Enumeration follows the indexer order (8 is the event marker, 9 is MEMS).
                 var chans = this.parent.BioPotentialChannels.ToList<ChannelConfiguration>();
-                chans.Add(this.parent.memsChannel);
                 chans.Add(this.parent.eventMarkerChannel);
+                chans.Add(this.parent.memsChannel);
                 chans.AddRange(parent.ExternalSensors);
                 return chans.GetEnumerator();
             }

@@ -138,7 +138,8 @@ namespace RaldaRex.Devices.BioRadio.Configuration
                     writer.Write((byte)this.TypeCode);
 
                     //enforcing max length of channel name to ensure preset message isn't truncated
-                    writer.Write(System.Text.Encoding.UTF8.GetBytes(this.Name.PadRight(MaxChannelNameLength, '\0')));
+                    // ASCII, as the name is read back, gives one byte per character.
+                    writer.Write(System.Text.Encoding.ASCII.GetBytes(this.Name.PadRight(MaxChannelNameLength, '\0')));
 
                     // The bytes are reversed so the preset code goes out big-endian, matching how
                     // it is read.
@@ -340,9 +341,9 @@ namespace RaldaRex.Devices.BioRadio.Configuration
 
         public override int GetHashCode()
         {
-            // Gain and BitResolution are compared by Equals. ChannelIndex is not, so two equal
-            // configurations with different indices can hash differently.
-            return BitResolution.GetHashCode() ^ ChannelIndex.GetHashCode() ^ Gain.GetHashCode();
+            // Gain and BitResolution are compared by Equals, so equal configurations hash alike
+            // whatever their ChannelIndex.
+            return BitResolution.GetHashCode() ^ Gain.GetHashCode();
         }
     }
 }

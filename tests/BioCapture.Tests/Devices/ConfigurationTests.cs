@@ -48,6 +48,33 @@ namespace BioCapture.Tests.Devices
             Assert.Equal(original, back);
         }
 
+        [Fact]
+        public void NonAsciiNamesKeepTheFixedBlocksInPlace()
+        {
+            var config = new BioRadioConfiguration { Name = "Labor Büro", SampleRate = 1000, PatientGroundDriven = true };
+            var clone = (BioRadioConfiguration)config.Clone();
+            var channel = (BioPotentialChannelConfiguration)Channel("BioPotential");
+            channel.Name = "Électrode thoracique gauche 12";
+
+            var back = (BioPotentialChannelConfiguration)ChannelConfigurationFactory.GetChannelConfiguration(channel.GetBytes());
+
+            Assert.Equal(1000, clone.SampleRate);
+            Assert.True(clone.PatientGroundDriven);
+            Assert.Equal(new object[] { channel.PresetCode, channel.Enabled, channel.Saved, channel.Gain, channel.BitResolution },
+                new object[] { back.PresetCode, back.Enabled, back.Saved, back.Gain, back.BitResolution });
+        }
+
+        [Fact]
+        public void EqualChannelsOnOtherIndicesHashAlike()
+        {
+            var first = Channel("BioPotential");
+            var second = Channel("BioPotential");
+            second.ChannelIndex = 5;
+
+            Assert.Equal(first, second);
+            Assert.Equal(first.GetHashCode(), second.GetHashCode());
+        }
+
         static BioRadioConfiguration SampleConfiguration()
         {
             var config = new BioRadioConfiguration { Name = "Lab 2", SampleRate = 1000, Termination = BioPotentialTermination.Differential, PatientGroundDriven = true };

@@ -85,6 +85,23 @@ namespace BioCapture.Tests.Devices
         }
 
         [Fact]
+        public void AStartThatFailsAndIsTriedAgainStreamsEachSampleOnce()
+        {
+            var device = Open();
+            device.LockDevice();
+            int port = server.Port;
+            server.Stop();
+            Assert.ThrowsAny<Exception>(() => device.StartAcquisition());
+            device.Disconnect();
+            server.Start("127.0.0.1", port);
+            device.Connect();
+
+            var samples = Acquire(device, 1000, out double seconds);
+
+            Assert.InRange(samples[device.BioPotentialSignals.First()].Count, 500 * (seconds - 0.4), 500 * (seconds + 0.1));
+        }
+
+        [Fact]
         public void ItReportsBatteryAndKeepsTheDeviceTime()
         {
             var device = Open();
