@@ -35,6 +35,15 @@ namespace BioCapture.Tests
         }
 
         [Fact]
+        public void TypeNoneBuildsAFilterThatPassesTheDataThrough()
+        {
+            var definition = new FilterDefinition { FilterDesign = FilterDesign.Butterworth, FilterType = FilterType.None, Order = 6, SamplingRate = 1000, LowerCutoff = 50 };
+            double[] data = Tone(300, 1000, 0, 100);
+
+            Assert.Equal(data, definition.GetNewFilter().FilterData(data));
+        }
+
+        [Fact]
         public void NotchBandstopRemoves50HzAcrossCallsAndPasses10Hz()
         {
             // The notch CustomSignalDefinition builds: Butterworth bandstop, order 8, 49.5-50.5 Hz.
