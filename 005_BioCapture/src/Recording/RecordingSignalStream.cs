@@ -89,6 +89,7 @@ namespace BioCapture.Recording
                 if (newFragmentIndex != fragmentIndex)
                 {
                     fragmentIndex = newFragmentIndex;
+                    currentFragmentStream.Close();
                     currentFragmentStream = recording.GetStreamByFragmentIndex(signal, fragmentIndex);
                 }
                 byteIndex = value%bytesPerFragment;
@@ -101,9 +102,10 @@ namespace BioCapture.Recording
         {
             int readBytes = 0;
 
-            if (totalByteIndex == totalBytesAvailable - 1)
+            // At the end of the signal no more bytes are read, whatever the fragments hold.
+            if (totalByteIndex >= totalBytesAvailable)
             {
-                throw new EndOfStreamException();
+                return 0;
             }
 
             if (bytesPerFragment - byteIndex+1 >= count)
@@ -169,6 +171,13 @@ namespace BioCapture.Recording
             }
 
             return readBytes;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                currentFragmentStream.Close();
+            base.Dispose(disposing);
         }
 
         public override long Seek(long offset, SeekOrigin origin)

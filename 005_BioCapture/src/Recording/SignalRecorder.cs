@@ -222,8 +222,13 @@ namespace BioCapture.Recording
             {
 
                 // Saving runs on a pool thread so the caller feeding samples is not held up by
-                // disk writes.
-                ThreadPool.QueueUserWorkItem(new WaitCallback(AutoSaveRecording));
+                // disk writes. A failed save there leaves its fragments pending for the save in
+                // StopAndClose, which reports a failure to its caller.
+                ThreadPool.QueueUserWorkItem(o =>
+                {
+                    try { AutoSaveRecording(o); }
+                    catch (Exception) { }
+                });
             }
         }
 

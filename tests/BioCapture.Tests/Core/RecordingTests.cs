@@ -97,6 +97,14 @@ namespace BioCapture.Tests.Core
                     Assert.Equal(values.Skip(Rate * 119).Take(Rate * 2), recording.ReadValues(signal, new DateTime(TimeSpan.FromSeconds(119).Ticks), Rate * 2, out read, 1));
                     using (var reader = recording.GetSignalRawDataReader(signal))
                         Assert.Equal(values, Enumerable.Range(0, total).Select(n => (double)reader.ReadSingle()));
+                    // Byte by byte, the raw stream gives every byte up to its end, then 0.
+                    using (var raw = recording.GetSignalRawDataReader(signal).BaseStream)
+                    {
+                        long bytes = 0;
+                        while (raw.Read(new byte[1], 0, 1) == 1)
+                            bytes++;
+                        Assert.Equal(total * 4L, bytes);
+                    }
                     var recorded = Assert.Single(recording.EventList);
                     Assert.Equal(3, recorded.EventIndex);
                     Assert.Equal(TimeSpan.FromSeconds(125), recorded.RecordedTime);
