@@ -117,7 +117,7 @@ namespace RaldaRex.UI.GraphControls
         public string GraphLabel
         {
             get { return graphLabel; }
-            // A null or empty label hides the side-label host.
+            // A null or empty label hides the side-label host; any other label shows it.
             set
             {
                 graphLabel = value;
@@ -125,7 +125,7 @@ namespace RaldaRex.UI.GraphControls
                 RaldaRex.UI.GraphControls.GraphSideLabel glabel = (RaldaRex.UI.GraphControls.GraphSideLabel)((System.Windows.Forms.Integration.ElementHost)this.elementHost2).Child;
                 glabel.Text = (String)value;
 
-                if (String.IsNullOrEmpty(value)) elementHost2.Visible = false;
+                elementHost2.Visible = !String.IsNullOrEmpty(value);
             }
         }
         // Graph Label BG-Color
@@ -271,25 +271,31 @@ namespace RaldaRex.UI.GraphControls
         /// </summary>
         private void plotLineColorToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ColorDialog plotLineColorDialog = new ColorDialog();
-            plotLineColorDialog.Color = this.waveformGraph1.Plots[0].LineColor;
-
-            if (plotLineColorDialog.ShowDialog() == DialogResult.OK)
+            using (ColorDialog plotLineColorDialog = new ColorDialog())
             {
-                this.waveformGraph1.Plots[0].LineColor = plotLineColorDialog.Color;
-                if (plotLineColorChanged != null)
-                    plotLineColorChanged(this, e);
+                plotLineColorDialog.Color = this.waveformGraph1.Plots[0].LineColor;
+
+                if (plotLineColorDialog.ShowDialog() == DialogResult.OK)
+                {
+                    plotLineColor = plotLineColorDialog.Color;
+                    this.waveformGraph1.Plots[0].LineColor = plotLineColorDialog.Color;
+                    if (plotLineColorChanged != null)
+                        plotLineColorChanged(this, e);
+                }
             }
         }
         private void plotAreaColorToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ColorDialog plotAreaColorDialog = new ColorDialog();
-            plotAreaColorDialog.Color = this.waveformGraph1.PlotAreaColor;
-
-            if (plotAreaColorDialog.ShowDialog() == DialogResult.OK)
+            using (ColorDialog plotAreaColorDialog = new ColorDialog())
             {
-                this.waveformGraph1.PlotAreaColor = plotAreaColorDialog.Color;
-            }            
+                plotAreaColorDialog.Color = this.waveformGraph1.PlotAreaColor;
+
+                if (plotAreaColorDialog.ShowDialog() == DialogResult.OK)
+                {
+                    plotAreaColor = plotAreaColorDialog.Color;
+                    this.waveformGraph1.PlotAreaColor = plotAreaColorDialog.Color;
+                }
+            }
         }
         public FilterForm FilterDialog
         {
@@ -336,23 +342,25 @@ namespace RaldaRex.UI.GraphControls
         private void setMinMax_Click(object sender, EventArgs e)
         {
             // Bring up user input on min and max for graph
-            FormSetAxisRange form = new FormSetAxisRange(
+            using (FormSetAxisRange form = new FormSetAxisRange(
                 this.ConfigurableRange,
                 FormSetAxisRange.GraphAxis.YAxis,
                 this.waveformGraph1.YAxes[0].Range.Minimum,
                 this.waveformGraph1.YAxes[0].Range.Maximum,
                 this.StepSize
-            );
-            // A cancelled dialog or a null range leaves the axis and its mode unchanged.
-            if (form.ShowDialog() == DialogResult.OK && form.NewRange != null)
-            {                
-                this.waveformGraph1.YAxes[0].Range = form.NewRange;
-                // Fixed mode keeps the range the user entered; autoscale would otherwise replace
-                // it.
-                this.waveformGraph1.YAxes[0].Mode = AxisMode.Fixed;
+            ))
+            {
+                // A cancelled dialog or a null range leaves the axis and its mode unchanged.
+                if (form.ShowDialog() == DialogResult.OK && form.NewRange != null)
+                {
+                    this.waveformGraph1.YAxes[0].Range = form.NewRange;
+                    // Fixed mode keeps the range the user entered; autoscale would otherwise
+                    // replace it.
+                    this.waveformGraph1.YAxes[0].Mode = AxisMode.Fixed;
 
-                // Check current check mark
-                SetCheckMark(sender);
+                    // Check current check mark
+                    SetCheckMark(sender);
+                }
             }
         }
 
@@ -580,7 +588,8 @@ namespace RaldaRex.UI.GraphControls
             int index;
             XYPointAnnotation point;
             // Annotations.Count is read again on every pass because removing an item shrinks the
-            // collection during the loop.
+            // collection during the loop; the index steps back after a removal so the item moved
+            // into its place is checked next.
             for(index = 0; index < this.waveformGraph1.Annotations.Count; index++)
             {
                 point = this.waveformGraph1.Annotations[index] as XYPointAnnotation;
@@ -594,6 +603,7 @@ namespace RaldaRex.UI.GraphControls
                 {
                     this.waveformGraph1.Annotations.Remove(point);
                 }
+                index--;
             }
         }
 
