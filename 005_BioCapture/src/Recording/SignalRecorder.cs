@@ -216,9 +216,9 @@ namespace BioCapture.Recording
                 currentPendingFragments.Add(e);
             }
             // The count is read outside the lock. A save is queued once the list reaches twice the
-            // channel count, e.g. 8 fragments for 4 channels; a count that passes that number
-            // without equalling it queues nothing.
-            if (currentPendingFragments.Count == SignalWriterDict.Count * 2) // once we have chunks from all channels...
+            // channel count, e.g. 8 fragments for 4 channels, and again for each fragment while a
+            // failed save leaves it above that number.
+            if (currentPendingFragments.Count >= SignalWriterDict.Count * 2) // once we have chunks from all channels...
             {
 
                 // Saving runs on a pool thread so the caller feeding samples is not held up by

@@ -119,6 +119,36 @@ namespace BioCapture.Tests.Core
         }
 
         [Fact]
+        public void AfterAFailedAutosaveTheNextFragmentSavesWhatIsPending()
+        {
+            var session = OneSignalSession(out var device);
+            var signal = session.CustomSignalDefinitions[0].Signal;
+            var fragment = new double[Rate * 120];
+            string path = TempPath(".bcrx");
+            try
+            {
+                using (var recorder = new SignalRecorder<BioRadioSignal>(device, session, path, "test", new DateTime(2022, 1, 2, 3, 4, 5)))
+                {
+                    // Two whole fragments queue an autosave on the pool while the archive is away.
+                    File.Move(path, path + ".away");
+                    recorder.AddData(signal, fragment);
+                    recorder.AddData(signal, fragment);
+                    Thread.Sleep(500);
+                    File.Move(path + ".away", path);
+                    recorder.AddData(signal, fragment);
+                    Thread.Sleep(500);
+
+                    using (var archive = Ionic.Zip.ZipFile.Read(path))
+                        Assert.Equal(new[] { "0_0.rec", "0_1.rec", "0_2.rec" }, archive.EntryFileNames.Where(n => n.EndsWith(".rec")).OrderBy(n => n));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public async Task FilteredValuesFollowTheLowpassAndThenTheUpdatedFilter()
         {
             var session = OneSignalSession(out var device);
