@@ -222,8 +222,8 @@ namespace BioCapture.Recording
             {
 
                 // Saving runs on a pool thread so the caller feeding samples is not held up by
-                // disk writes. A failed save there leaves its fragments pending for the save in
-                // StopAndClose, which reports a failure to its caller.
+                // disk writes. A failed save there leaves its fragments pending for the next save;
+                // the one in StopAndClose reports a failure to its caller.
                 ThreadPool.QueueUserWorkItem(o =>
                 {
                     try { AutoSaveRecording(o); }
