@@ -703,7 +703,7 @@ namespace RaldaRex.Devices.BioRadio
 
 			// The mask drops the high nibble of the first byte when a value starts mid-byte (bit
 			// 4). It keeps the whole byte when the value is byte-aligned.
-			byte BitMask = (npos == 4) ? (byte)BioRadioDevice.RingStatusIndex : (byte)MaxPulseOxCounterValue;
+			byte BitMask = (npos == 4) ? (byte)0x0F : (byte)0xFF;
 			bool LastByteHasSignBit = (npos == 4);
 
 			switch (length)
@@ -722,7 +722,7 @@ namespace RaldaRex.Devices.BioRadio
 					break;
 
 				default:
-					data = (uint)((source[currentBytePos] & BitMask) << BioRadioDevice.Ring1DataIndex + npos | source[currentBytePos + 1] << 8 + npos | source[currentBytePos + 2] << npos | 
+					data = (uint)((source[currentBytePos] & BitMask) << 16 + npos | source[currentBytePos + 1] << 8 + npos | source[currentBytePos + 2] << npos | 
 												( LastByteHasSignBit ? source[currentBytePos + 3] >> npos : 0 ));
 					break;
 
@@ -831,7 +831,7 @@ namespace RaldaRex.Devices.BioRadio
 			// Bits 6 to 4 select which status value is carried. The low 12 bits are the value
 			// itself.
 			BioRadioStatusCode statusCode = (BioRadioStatusCode)((packet[0] & 0x70) >> 4);
-			ushort data = (ushort)(((packet[0] & RingStatusIndex) << 8) | packet[1]);
+			ushort data = (ushort)(((packet[0] & 0x0F) << 8) | packet[1]);
 
 			switch (statusCode)
 			{
