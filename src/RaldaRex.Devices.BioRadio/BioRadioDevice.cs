@@ -36,12 +36,12 @@ namespace RaldaRex.Devices.BioRadio
 		}
 
 
-		private byte maskValidPulseOxData = (byte)0x80;
-		private byte maskSensorDisconnect = (byte)0x40;
-		private byte maskArtifact = (byte)0x20;
-		private byte maskOutofTrack = (byte)0x10;
-		private byte maskSensorAlarm = (byte)0x08;
-		private byte maskQuality = (byte)0x6;
+		private byte maskValidPulseOxData = 0x80;
+		private byte maskSensorDisconnect = 0x40;
+		private byte maskArtifact = 0x20;
+		private byte maskOutofTrack = 0x10;
+		private byte maskSensorAlarm = 0x08;
+		private byte maskQuality = 0x6;
 		private byte maskSPO2 = 0x7F;
 		private byte maskHR = 0x80;
 
