@@ -574,7 +574,7 @@ namespace RaldaRex.Devices.BioRadio
 
 				totalPackets++;
 			
-				ParseStatusWordFromStream(packet.Data.Skip(2).ToArray());
+				ParseStatusWordFromStream(packet.Data.Skip(SizeOfPacketNumber).ToArray());
 				
 				LastPacketCount = packetCount;
 			}
@@ -610,8 +610,8 @@ namespace RaldaRex.Devices.BioRadio
 		            // sub-frame holds MEMS data, then biopotential data, then external sensors.
 		            // The sizes are taken from InitializeSignalGroups, so the device configuration
 		            // must match what the unit sends.
-		            packetIndex = packetIndex + 2; // packet Id
-		            packetIndex = packetIndex + 2; // StatusWord
+		            packetIndex = packetIndex + SizeOfPacketNumber; // packet Id
+		            packetIndex = packetIndex + SizeOfStatusWord; // StatusWord
 
 		            for (int packetCounter = 0; packetCounter < 2; packetCounter++)
 		            {
@@ -795,7 +795,7 @@ namespace RaldaRex.Devices.BioRadio
 		internal void ProcessPulseOxDataFromByteArray(byte[] packet, int currentBytePos, int noninChannelCounter)
 		{
 			// check to make sure we will not access past end of packet. PulseOx packet size is 5.
-			if (currentBytePos > packet.Length - 5 )
+			if (currentBytePos > packet.Length - DataPackageSizePulseOx )
 			{
 				string error = string.Format("ExtractExternalDataFromByteArray() instructed to unpack bits from invalid bit position or for invalid length.");
 				throw new Exception(error);
@@ -866,7 +866,7 @@ namespace RaldaRex.Devices.BioRadio
 		internal void ProcessAuxiliaryDataFromByteArray( byte[] packet, int currentBytePos, int AuxiliaryChannelCounter)
 		{
 			// check to make sure we will not access past end of packet. auxiliary packet size is 2.
-			if (currentBytePos > packet.Length - 2)
+			if (currentBytePos > packet.Length - DataPackageSizeAuxiliary)
 			{
 				string error = string.Format("ExtractExternalDataFromByteArray() instructed to unpack bits from invalid bit position or for invalid length.");
 				throw new Exception(error);
@@ -1011,7 +1011,7 @@ namespace RaldaRex.Devices.BioRadio
 				{
 					// Padding uses long.MaxValue as a gap marker with tick 0. Real samples never
 					// reach that value.
-					AddRawSampleToStream(0, memsSignal, long.MaxValue);
+					AddRawSampleToStream(0, memsSignal, BioRadioSignal.RawPadValue);
 				}
 			}
 		}
@@ -1023,7 +1023,7 @@ namespace RaldaRex.Devices.BioRadio
 			{
 				foreach (BioRadioSignal signal in this.BioPotentialSignals)
 				{
-					AddRawSampleToStream(0, signal, long.MaxValue);
+					AddRawSampleToStream(0, signal, BioRadioSignal.RawPadValue);
 				}
 			}
 		}
@@ -1034,7 +1034,7 @@ namespace RaldaRex.Devices.BioRadio
 			{
 				foreach (BioRadioSignal signal in this.AuxiliarySignals)
 				{
-					AddRawSampleToStream(0, signal, long.MaxValue);
+					AddRawSampleToStream(0, signal, BioRadioSignal.RawPadValue);
 				}
 			}
 		}
@@ -1045,7 +1045,7 @@ namespace RaldaRex.Devices.BioRadio
 			{
 				foreach (BioRadioSignal signal in this.PulseOxSignals)
 				{
-					AddRawSampleToStream(0, signal, long.MaxValue);
+					AddRawSampleToStream(0, signal, BioRadioSignal.RawPadValue);
 				}
 			}
 		}
