@@ -432,7 +432,7 @@ namespace RaldaRex.Devices.BioRadio
 
 			foreach (PulseOxChannelConfiguration sensorConfig in Config.ExternalSensors.OfType<PulseOxChannelConfiguration>().Where( c => c.Enabled))
 			{
-				var hradSignal = new HeartRateSignal(group, signalBufferSize, sensorConfig);
+				var heartRateSignal = new HeartRateSignal(group, signalBufferSize, sensorConfig);
 				var spo2Signal = new SpO2Signal(group, signalBufferSize, sensorConfig);
 				var ppgSignal = new PpgSignal(group, signalBufferSize, sensorConfig);
 
@@ -475,11 +475,11 @@ namespace RaldaRex.Devices.BioRadio
 			this.SignalGroups.Clear();
 			// Channel index limit: 8 in four-channel differential termination, otherwise 4.
 			// Channels beyond it are ignored and add no bytes.
-			int _channelIndex = this.Config.Termination == BioPotentialTermination.Differential ? 8 : 4;
+			int maxChannelIndex = this.Config.Termination == BioPotentialTermination.Differential ? 8 : 4;
 
 			foreach (BioPotentialChannelConfiguration channelConfig in this.Config.BioPotentialChannels.Where(x => x.Enabled))
 			{
-				if( channelConfig.ChannelIndex <= _channelIndex)
+				if( channelConfig.ChannelIndex <= maxChannelIndex)
 				{
 					if (channelConfig.OperationMode == BioPotentialChannelMode.GSR)
 					{
