@@ -73,7 +73,7 @@ namespace RaldaRex.Devices.BioRadio.Signals
         internal PpgSignal(SignalGroup owner, int? bufferSize, 
             PulseOxChannelConfiguration channelConfig) : 
             base(owner, GetChannelName(channelConfig), bufferSize,
-                x => x*32.0/13107, 160.0, 0, 0, 65535, 250, channelConfig)
+                x => x*32.0/13107, 160.0, 0, 0, 65535, PulseOxSignalSampleRate, channelConfig)
         {
             // PPG has no physical unit, so Units is left empty rather than null.
             Units = string.Empty;
