@@ -105,10 +105,10 @@ namespace RaldaRex.Devices.BioRadio.Configuration
                     // Flag bits are 0x80 Enabled, 0x40 Connected, 0x20 Saved and 0x10 Streamed.
                     // GetBytes must use the same bits.
                     byte flags = reader.ReadByte();
-                    this.Enabled = ((flags & (byte)0x80) == (byte)0x80);
-                    this.Connected = ((flags & (byte)0x40) == (byte)0x40);
-                    this.Saved = ((flags & (byte)0x20) == (byte)0x20);
-                    this.Streamed = ((flags & (byte)0x10) == (byte)0x10);
+                    this.Enabled = ((flags & 0x80) == 0x80);
+                    this.Connected = ((flags & 0x40) == 0x40);
+                    this.Saved = ((flags & 0x20) == 0x20);
+                    this.Streamed = ((flags & 0x10) == 0x10);
                 
                 }
         }
@@ -148,22 +148,22 @@ namespace RaldaRex.Devices.BioRadio.Configuration
                     byte flags = 0;
                     if (Enabled)
                     {
-                        flags |= (byte)0x80;
+                        flags |= 0x80;
                     }
 
                     if (Connected)
                     {
-                        flags |= (byte)0x40;
+                        flags |= 0x40;
                     }
 
                     if (Saved)
                     {
-                        flags |= (byte)0x20;
+                        flags |= 0x20;
                     }
 
                     if (Streamed)
                     {
-                        flags |= (byte)0x10;
+                        flags |= 0x10;
                     }
 
                     writer.Write(flags);
