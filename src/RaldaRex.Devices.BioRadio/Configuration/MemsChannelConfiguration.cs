@@ -69,7 +69,7 @@ namespace RaldaRex.Devices.BioRadio.Configuration
             if (base.Equals(obj))
             {
                 MemsChannelConfiguration other = obj as MemsChannelConfiguration;
-                return other != null && this.Range == ((MemsChannelConfiguration)obj).Range;
+                return other != null && this.Range == other.Range;
             }
             else
             {
