@@ -20,7 +20,7 @@ namespace RaldaRex.Devices.BioRadio.Signals
         private static double ConvertRawCountToDegreesPerSecond(long x)
         {
             // Full scale is ±2000 °/s over a signed 16-bit count, e.g. 16384 gives 1000 °/s.
-            double ret = (x) / (double)Math.Pow(2, 15) * 2000.0; // °/s (1 LSB = (2000/(2^15)) °/s
+            double ret = (x) / Math.Pow(2, 15) * 2000.0; // °/s (1 LSB = (2000/(2^15)) °/s
             return ret;
         }
         #endregion
