@@ -16,7 +16,7 @@ namespace BioCapture.Tests.Devices
             {
                 case "BioPotential":
                     return new BioPotentialChannelConfiguration { ChannelIndex = 3, Name = "ECG lead II", PresetCode = 7, Enabled = true, Saved = false,
-                        Gain = 4, OperationMode = BioPotentialChannelMode.GSR, Coupling = (CouplingType)1, BitResolution = 16 };
+                        Gain = 4, OperationMode = BioPotentialChannelMode.GSR, Coupling = CouplingType.AC, BitResolution = 16 };
                 case "EventMarker":
                     return new EventMarkerChannelConfiguration { ChannelIndex = 9, Enabled = true, Transition = TransitionSensitivity.Level, Polarity = EventButtonPolarity.ActiveLow };
                 case "Mems":
