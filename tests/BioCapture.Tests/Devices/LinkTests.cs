@@ -50,7 +50,7 @@ namespace BioCapture.Tests.Devices
         /// A device on a loopback port that ignores the first `ignored` commands, then answers each
         /// with a data packet, a reply to another sub-command, and the reply (sub-command, 42).
         /// </summary>
-        static int ServeDevice(TcpListener listener, int ignored, List<DeviceDataPacket> received)
+        static void ServeDevice(TcpListener listener, int ignored, List<DeviceDataPacket> received)
         {
             using (var client = listener.AcceptTcpClient())
             {
@@ -72,7 +72,6 @@ namespace BioCapture.Tests.Devices
                     }
                 }
             }
-            return 0;
         }
 
         [Theory]
