@@ -86,8 +86,8 @@ namespace RaldaRex.UI.FilterControls
             {
                 if (filterDescription != value)
                 {
-                    filterDescription = (FilterDefinition)value;
-                    filterDefinitionBindingSource.DataSource = (FilterDefinition)value;
+                    filterDescription = value;
+                    filterDefinitionBindingSource.DataSource = value;
                     numericEditUpperCutoff.Maximum = (decimal)(value.SamplingRate / 2.0);
                     numericEditLowerCutoff.Maximum = (decimal)(value.SamplingRate / 2.0);
                 }
@@ -98,7 +98,7 @@ namespace RaldaRex.UI.FilterControls
         private FilterDefinition TempFilterDescription
         {
             get {return tempFilterDescription; }
-            set { tempFilterDescription = (FilterDefinition)value; }
+            set { tempFilterDescription = value; }
         }
 
         public FilterForm(string Caption)
@@ -727,7 +727,7 @@ namespace RaldaRex.UI.FilterControls
 
                 // The lower cutoff must be strictly below half the rate. At 500 Hz, 250 is
                 // rejected and 249.99 is accepted. The message quotes the full rate.
-                if ((double)numericEditLowerCutoff.Value >= (FilterDescription.SamplingRate / (double)2.0))
+                if ((double)numericEditLowerCutoff.Value >= (FilterDescription.SamplingRate / 2.0))
                 {
                     errString = "Lower Cutoff must be less than 1/2 the Sampling Rate (" + FilterDescription.SamplingRate.ToString() + " Hz)";
                     e.Cancel = true;
@@ -753,7 +753,7 @@ namespace RaldaRex.UI.FilterControls
                 string errString = null;
 
                 // The upper cutoff may equal half the rate. At 500 Hz, 250 passes.
-                if ((double)numericEditUpperCutoff.Value > (FilterDescription.SamplingRate / (double)2.0))
+                if ((double)numericEditUpperCutoff.Value > (FilterDescription.SamplingRate / 2.0))
                 {
                     errString = "Upper Cutoff must be less than or equal to 1/2 the Sampling Rate (" + FilterDescription.SamplingRate.ToString() + " Hz)";
                     e.Cancel = true;
