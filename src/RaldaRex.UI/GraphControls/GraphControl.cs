@@ -123,7 +123,7 @@ namespace RaldaRex.UI.GraphControls
                 graphLabel = value;
 
                 RaldaRex.UI.GraphControls.GraphSideLabel glabel = (RaldaRex.UI.GraphControls.GraphSideLabel)((System.Windows.Forms.Integration.ElementHost)this.elementHost2).Child;
-                glabel.Text = (String)value;
+                glabel.Text = value;
 
                 elementHost2.Visible = !String.IsNullOrEmpty(value);
             }
