@@ -145,12 +145,12 @@ namespace RaldaRex.UI.GraphControls
         {
             // Setting the rounded value raises ValueChanged only when the value actually changes,
             // so this ends after one pass.
-            SetOrCoerceValue(this.numericEditMaximum, (decimal)this.numericEditMaximum.Value);            
+            SetOrCoerceValue(this.numericEditMaximum, this.numericEditMaximum.Value);            
         }
 
         private void numericEditMinimum_ValueChanged(object sender, EventArgs e)
         {
-            SetOrCoerceValue(this.numericEditMinimum, (decimal)this.numericEditMinimum.Value);                        
+            SetOrCoerceValue(this.numericEditMinimum, this.numericEditMinimum.Value);                        
         }
 
         protected override void Dispose(bool disposing)
