@@ -15,7 +15,7 @@ namespace RaldaRex.UI.GraphControls
 
             // Runs on Loaded because the control has no presentation source before then; the
             // render mode applies to the whole hosting window, not just this label.
-            Loaded += (param0, param1) =>
+            Loaded += (sender, e) =>
                           {
                               var source = PresentationSource.FromVisual(this);
                               var hwndTarget = source.CompositionTarget as System.Windows.Interop.HwndTarget;
