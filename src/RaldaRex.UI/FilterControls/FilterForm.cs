@@ -628,16 +628,16 @@ namespace RaldaRex.UI.FilterControls
 
             // A clone carries fields the form does not edit, such as SamplingRate. The definition
             // in force stays untouched until the caller assigns the result.
-            FilterDefinition x = (FilterDefinition)FilterDescription.Clone();
+            FilterDefinition definition = (FilterDefinition)FilterDescription.Clone();
 
-            x.Attenuation = (double)numericEditAttenuation.Value;
-            x.FilterDesign = (FilterDesign)comboBoxFilterDesign.SelectedValue;
-            x.FilterType = (FilterType)comboBoxFilterType.SelectedValue;
-            x.LowerCutoff = (double)numericEditLowerCutoff.Value;
-            x.Order = (int)numericEditOrder.Value;
-            x.Ripple = (double)numericEditRipple.Value;
-            x.UpperCutoff = (double)numericEditUpperCutoff.Value;
-            return x;
+            definition.Attenuation = (double)numericEditAttenuation.Value;
+            definition.FilterDesign = (FilterDesign)comboBoxFilterDesign.SelectedValue;
+            definition.FilterType = (FilterType)comboBoxFilterType.SelectedValue;
+            definition.LowerCutoff = (double)numericEditLowerCutoff.Value;
+            definition.Order = (int)numericEditOrder.Value;
+            definition.Ripple = (double)numericEditRipple.Value;
+            definition.UpperCutoff = (double)numericEditUpperCutoff.Value;
+            return definition;
         }
 
         private void comboBoxFilterDesign_SelectedIndexChanged(object sender, EventArgs e)
