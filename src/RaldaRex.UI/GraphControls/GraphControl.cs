@@ -32,9 +32,9 @@ namespace RaldaRex.UI.GraphControls
         #endregion
 
         public EventHandler GridVisibilityChanged;
-        private EventHandler plotLineColorChanged;
+        public event EventHandler PlotLineColorChanged;
         private FilterForm filterDialog;
-        private EventHandler plotAreaColorChanged;
+        public event EventHandler PlotAreaColorChanged;
 
         public Color PlotAreaColor
         {
@@ -231,42 +231,6 @@ namespace RaldaRex.UI.GraphControls
             this.SetGridLines();
         }
         /// <summary>
-        /// The explicit add/remove keeps subscription changes atomic without a lock. The backing
-        /// field is raised directly by the colour menu handler.
-        /// </summary>
-        public event EventHandler PlotLineColorChanged
-        {
-            add
-            {
-                EventHandler handler = plotLineColorChanged;
-                EventHandler savedHandler;
-
-                // Lock-free subscribe: if another thread replaced the delegate between the read
-                // and the swap, CompareExchange returns that newer value and the loop retries with
-                // it.
-                do
-                {
-                    savedHandler = handler;
-                    EventHandler newHandler = (EventHandler)Delegate.Combine(savedHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref plotLineColorChanged, newHandler, savedHandler);
-                }
-                while (handler != savedHandler); 
-            }
-            remove
-            {
-                EventHandler handler = plotLineColorChanged;
-                EventHandler savedHandler;
-
-                do
-                {
-                    savedHandler = handler;
-                    EventHandler newHandler = (EventHandler)Delegate.Remove(savedHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref plotLineColorChanged, newHandler, savedHandler);
-                }
-                while (handler != savedHandler); 
-            }
-        }
-        /// <summary>
         /// Only graph plot 0 is recoloured. Listeners receive the menu click's EventArgs.
         /// </summary>
         private void plotLineColorToolStripMenuItem_Click(object sender, EventArgs e)
@@ -279,8 +243,8 @@ namespace RaldaRex.UI.GraphControls
                 {
                     plotLineColor = plotLineColorDialog.Color;
                     this.waveformGraph1.Plots[0].LineColor = plotLineColorDialog.Color;
-                    if (plotLineColorChanged != null)
-                        plotLineColorChanged(this, e);
+                    if (PlotLineColorChanged != null)
+                        PlotLineColorChanged(this, e);
                 }
             }
         }
@@ -487,35 +451,6 @@ namespace RaldaRex.UI.GraphControls
         {
             this.OnDoubleClick(e);
         }
-        public event EventHandler PlotAreaColorChanged
-        {
-            add
-            {
-                EventHandler handler = plotAreaColorChanged;
-                EventHandler savedHandler;
-
-                do
-                {
-                    savedHandler = handler;
-                    EventHandler newHandler = (EventHandler)Delegate.Combine(savedHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref plotAreaColorChanged, newHandler, savedHandler);
-                }
-                while (handler != savedHandler);
-            }
-            remove
-            {
-                EventHandler handler = plotAreaColorChanged;
-                EventHandler savedHandler;
-
-                do
-                {
-                    savedHandler = handler;
-                    EventHandler newHandler = (EventHandler)Delegate.Remove(savedHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref plotAreaColorChanged, newHandler, savedHandler); 
-                }
-                while (handler != savedHandler);
-            }
-        }
 
         /// <summary>
         /// Forwards the graph's own event with the graph as sender. Colour changes from the menu
@@ -523,8 +458,8 @@ namespace RaldaRex.UI.GraphControls
         /// </summary>
         private void waveformGraph1_PlotAreaColorChanged(object sender, EventArgs e)
         {
-            if (plotAreaColorChanged != null)
-                plotAreaColorChanged(sender, e);
+            if (PlotAreaColorChanged != null)
+                PlotAreaColorChanged(sender, e);
         }
         private object _annotationLockObject = new Object();
         public void AddAnnotation(double XPos, Color EventColor)
