@@ -169,8 +169,7 @@ namespace BioCapture
 
             foreach (var value in slowValues)
             {
-                double v = value;
-                writer.Write(v.ToString(CultureInfo.InvariantCulture));
+                writer.Write(value.ToString(CultureInfo.InvariantCulture));
                 writer.Write(delimiter);
             }
         }
