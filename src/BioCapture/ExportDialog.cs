@@ -265,7 +265,7 @@ namespace BioCapture
                 }
                 catch (Exception exc)
                 {
-                    MessageBox.Show("Export failed: " + exc.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error); ;
+                    MessageBox.Show("Export failed: " + exc.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 finally
                 {
