@@ -444,7 +444,7 @@ namespace RaldaRex.UI.FilterControls
 
         private void EnableRipple()
         {
-            labelRipple.Enabled = numericEditRipple.Enabled = true; ;
+            labelRipple.Enabled = numericEditRipple.Enabled = true;
         }
 
         private void DisableLowerCutoff()
