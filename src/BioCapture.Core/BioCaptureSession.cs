@@ -139,13 +139,13 @@ namespace BioCapture
                             switch (channelConfiguration.OperationMode)
                             {
                                 case BioPotentialChannelMode.GSR:
-                                    channelConfiguration.PresetCode = (ushort)5;
+                                    channelConfiguration.PresetCode = (ushort)SignalPresets.GSR;
                                     break;
                                 case BioPotentialChannelMode.TestSignal:
-                                    channelConfiguration.PresetCode = (ushort)6;
+                                    channelConfiguration.PresetCode = (ushort)SignalPresets.TEST;
                                     break;
                                 case BioPotentialChannelMode.RIP:
-                                    channelConfiguration.PresetCode = (ushort)7;
+                                    channelConfiguration.PresetCode = (ushort)SignalPresets.RIP;
                                     break;
                             }
                         }
