@@ -39,7 +39,7 @@ namespace BioCapture.Recording
             // recording length, not from the fragment sizes.
             totalBytesAvailable = (long)(signal.SamplesPerSecond * this.recording.RecordingLength.TotalSeconds * 4);
             // Example: 120 × 250 × 4 = 120,000 bytes per fragment.
-            bytesPerFragment = 120*signal.SamplesPerSecond*4;
+            bytesPerFragment = SignalRecording<TSignal>.SecondsPerRecordingFragment*signal.SamplesPerSecond*4;
             // Integer division plus one. For example, 600,000 / 120,000 = 5, plus 1 gives 6, so an
             // exact multiple counts one fragment beyond the full ones.
             totalFragments = (int)(totalBytesAvailable / bytesPerFragment) +1 ;
