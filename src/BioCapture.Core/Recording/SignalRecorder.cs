@@ -25,7 +25,7 @@ namespace BioCapture.Recording
     where TSignal: Signal
     {
         private BioCaptureSession sessionInfo;
-        private Dictionary<BioRadioSignal,SignalFragmentWriter> signalStreamDict = null;
+        private Dictionary<BioRadioSignal,SignalFragmentWriter> signalWriterDict = null;
         private string recordingFileName = null;
         private string applicationVersion = null;
         private bool savedAndClosed = false;
@@ -52,11 +52,11 @@ namespace BioCapture.Recording
         {
             get
             {
-                return this.signalStreamDict;
+                return this.signalWriterDict;
             }
             set
             {
-                this.signalStreamDict = value;
+                this.signalWriterDict = value;
             }
         }
         public string RecordingFileName
