@@ -57,7 +57,7 @@ namespace BioCapture.Recording
         ZipFile compressedFile;
         private string recordingFilePath;
         private ConcurrentBag<Task> _ongoingProcessingTasks = new ConcurrentBag<Task>();
-        private CancellationTokenSource _ongoingProcesingTasksCancelSource = new CancellationTokenSource();
+        private CancellationTokenSource _ongoingProcessingTasksCancelSource = new CancellationTokenSource();
         private Dictionary<TSignal, RecordingSignalStream<TSignal>> _signalStreamDict = new Dictionary<TSignal, RecordingSignalStream<TSignal>>();
         private Dictionary<TSignal, FileStream> _filteredData;
 
