@@ -154,10 +154,7 @@ namespace BioCapture.Recording
 			// them finish, and a failed task makes LoadAsync throw.
 			foreach (var signalDef in Header.SessionInfo.CustomSignalDefinitions)
 		    {
-		        Action actionDelegate = null;
-		        var recording = this;
-                actionDelegate = () => recording.ProcessFilteredData(signalDef, ct);
-                _ongoingProcessingTasks.Add(Task.Run(actionDelegate));
+                _ongoingProcessingTasks.Add(Task.Run(() => ProcessFilteredData(signalDef, ct)));
             }
 		    await Task.WhenAll(_ongoingProcessingTasks.ToArray());
 		}
